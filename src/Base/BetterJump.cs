@@ -1,0 +1,9 @@
+using UnityEngine;
+namespace Base
+{
+
+    public class BetterJump : MonoBehaviour
+    {
+
+    }
+}

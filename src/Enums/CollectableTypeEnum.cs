@@ -1,0 +1,16 @@
+/*
+ * Collectable kinds with fixed integers, since Unity saves serialized enum fields as numbers.
+ */
+using System;
+
+namespace Enums
+{
+    [Serializable]
+    public enum CollectableTypeEnum
+    {
+        PointsOnly = 0,
+        NormalCollectable = 1,
+        LevelUnlockable = 2,
+        RocketLetter = 3
+    }
+}

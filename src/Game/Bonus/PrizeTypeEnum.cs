@@ -1,0 +1,19 @@
+/*
+ * Prize kinds a bonus box can award: an accessory, tokens or fusion cells.
+ */
+using Enums;
+using Services.SaveData;
+using Shop.Powerups;
+using UnityEngine;
+
+
+
+namespace Game.Bonus
+{
+    public enum PrizeTypeEnum
+    {
+        Accessory,
+        Tokens,
+        FusionCells
+    }
+}

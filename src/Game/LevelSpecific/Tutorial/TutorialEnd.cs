@@ -1,0 +1,17 @@
+using Game.Base;
+using UnityEngine;
+
+namespace Game.LevelSpecific.Tutorial
+{
+    public class TutorialEnd : MonoBehaviour
+    {
+        void OnTriggerEnter(Collider trigger)
+        {
+            if (trigger.gameObject.CompareTag(StringLiterals.PlayerTagStr))
+            {
+                GlobalControl.Instance.PlayedTutorial = true;
+                GlobalControl.Instance.LoadNextLevel();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Levels.PrefabSpawning;
+
+namespace Levels.Background
+{
+    public class BackgroundPrefabConfiguration : PrefabConfiguration
+    {
+        
+    }
+}

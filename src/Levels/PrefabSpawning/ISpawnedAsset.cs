@@ -1,0 +1,17 @@
+/*
+ * Pairs a spawned terrain GameObject with its AssetPointInSpace.
+ */
+using UnityEngine;
+
+
+
+
+
+
+namespace Levels.PrefabSpawning {
+public interface ISpawnedAsset
+    {
+        GameObject SpawnedTerrainGO { get; }
+        Position.AssetPointInSpace AssetPointInSpace { get; }
+    }
+}
