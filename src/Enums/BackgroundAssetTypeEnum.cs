@@ -1,7 +1,6 @@
 /*
  * Says whether an asset belongs to the background layer, the foreground layer or both.
  */
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,6 @@
 /*
  * Runner states: stationary, running, jumping, dead or won, with Stationary as the zero default.
+ * Initialise (the state before any is read) and Idle come last, so saved values keep their numbers.
  */
 namespace Enums
 {
@@ -9,6 +10,8 @@ namespace Enums
         Running,
         Jumping,
         Dead,
-        Won
+        Won,
+        Initialise,
+        Idle
     }
 }

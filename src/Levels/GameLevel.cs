@@ -1,6 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
-using static Enums;
+using Enums;
 
 namespace Levels
 {

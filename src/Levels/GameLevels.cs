@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using static Enums;
+using Enums;
 
 namespace Levels
 {

@@ -43,7 +43,7 @@ namespace Position
 
         public float YPosition => _position.y;
         
-        public AssetPointInSpace(Vector3 position, Vector3 size)
+        public AssetPointInSpace(Vector3 position, Vector3 size = default)
         {
             _position = position;
             _size = size;

@@ -6,8 +6,6 @@ using Events;
 using Game.Player;
 using Game.Scoring;
 using Levels.Collectables;
-using Levels.Environment;
-using Levels.Jumps;
 using Shop.Accessories.Bundle;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Game.Enums;
+using Enums;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Game.Base;
-using Game.Enums;
+using Base;
+using Enums;
 using UnityEngine;
 using UnityEngine.UI;
 

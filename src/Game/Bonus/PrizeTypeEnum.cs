@@ -2,8 +2,6 @@
  * Prize kinds a bonus box can award: an accessory, tokens or fusion cells.
  */
 using Enums;
-using Services.SaveData;
-using Shop.Powerups;
 using UnityEngine;
 
 

@@ -1,5 +1,5 @@
 using System.Collections;
-using Game.Base;
+using Base;
 using UnityEngine;
 
 namespace Game.CameraHelper

@@ -6,6 +6,7 @@
  * camera reaches its spot. Back navigation works out where to return by checking which panel is
  * active.
  */
+using Base;
 using Shop.Accessories;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -3,7 +3,6 @@ using Base;
 using Game.Player;
 using Levels.Collectables;
 using Shop.Accessories.Bundle;
-using UI.CinematicWindows;
 using UnityEngine;
 using UnityEngine.UI;
 

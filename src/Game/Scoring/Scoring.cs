@@ -3,11 +3,8 @@ using Base;
 using Enums;
 using Events;
 using Levels.Collectables;
-using Levels.Gems;
-using Levels.Magnets;
 using Shop.Accessories.Bundle;
 using State;
-using UI.CinematicWindows;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using Levels.Base;
+using Base;
 using UnityEngine;
 
 namespace Levels.Background

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Levels.Base;
+using Base;
 using Levels.Helpers;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Enums;
-using Levels.Base;
+using Base;
 using Levels.Helpers;
 using Shop.Accessories;
 using Shop.Accessories.Base;
@@ -222,7 +222,7 @@ namespace Levels.Characters
             }
         }
         
-        public void AddAccessory(Accessory accessory, bool preview, bool revertToDefault = false)
+        public void AddAccessory(Accessory accessory, bool preview = false, bool revertToDefault = false)
         {
             var accessoryLocation = accessory.OutfitType;
             var baseAccessory = accessory.gameObject;
@@ -465,7 +465,7 @@ namespace Levels.Characters
 
         private GameObject GetSpineForSubAccessory(OutfitSubTypeEnum subAccessoryOutfitSubType, AccessorySpineLocationOverride spineOverride)
         {
-            if (spineOverride != AccessorySpineLocationOverride.NoOverride)
+            if (spineOverride != AccessorySpineLocationOverride.None)
             {
                 return GetSpineOverrideGO(spineOverride);
             }
@@ -542,7 +542,7 @@ namespace Levels.Characters
         {
             OutfitTypeEnum accessoryLocation = accessory.OutfitType;
 
-            if (spineOverride != AccessorySpineLocationOverride.NoOverride)
+            if (spineOverride != AccessorySpineLocationOverride.None)
             {
                 return GetSpineOverrideGO(spineOverride);
             }

@@ -1,5 +1,4 @@
 using System;
-using Shop.CharacterAccessoryConfigs;
 using UnityEngine;
 
 namespace Levels.Collectables

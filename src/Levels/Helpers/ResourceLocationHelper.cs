@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text;
 using Base;
 using Enums;
-using Shop.Loading.ByType;
 using UnityEngine;
 
 namespace Levels.Helpers

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Random = Levels.Helpers.Random;
 
 namespace Levels.PrefabSpawning
 {

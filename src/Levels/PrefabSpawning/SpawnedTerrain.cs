@@ -1,4 +1,3 @@
-using Positional.AssetInstance;
 using UnityEngine;
 
 namespace Levels.PrefabSpawning

@@ -1,6 +1,6 @@
 using State;
 using UnityEngine;
-using static Enums;
+using Enums;
 
 namespace Motion.Player_Motion
 {

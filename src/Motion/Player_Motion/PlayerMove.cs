@@ -2,7 +2,7 @@ using Animation;
 using Levels.Background;
 using State;
 using UnityEngine;
-using static Enums;
+using Enums;
 
 namespace Motion.Player_Motion
 {

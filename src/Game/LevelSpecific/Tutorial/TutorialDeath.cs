@@ -1,4 +1,4 @@
-using Game.Base;
+using Base;
 using UnityEngine;
 
 namespace Game.LevelSpecific.Tutorial

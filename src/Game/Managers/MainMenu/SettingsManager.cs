@@ -1,4 +1,4 @@
-using Game.Base;
+using Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

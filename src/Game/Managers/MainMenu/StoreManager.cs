@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.Base;
-using Game.Enums;
-using Game.Shop.IAP;
+using Base;
+using Enums;
+using Shop.IAP;
 using UnityEngine;
 using UnityEngine.UI;
 

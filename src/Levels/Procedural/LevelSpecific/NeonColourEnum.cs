@@ -1,13 +1,10 @@
 /*
  * Neon colour choices for level-specific spawning: Pink, Blue or Yellow, with values 0 to 2.
  */
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using UnityEngine.SceneManagement;
-using GameSparks.Api.Requests;
-using Core.Background.Elements;
 
 
 

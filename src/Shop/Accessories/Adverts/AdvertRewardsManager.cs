@@ -9,7 +9,6 @@ using Shop.Accessories.Bundle;
 using Shop.Accessories.Managers;
 using Shop.Accessories.Persistence;
 using Shop.Helpers;
-using UI.TextMesh.Rank;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Analytics;

@@ -1,5 +1,5 @@
 using System;
-using Shop.Accessories.Events;
+using Events;
 using Shop.Accessories.UnlockMechanism;
 using UnityEngine;
 
