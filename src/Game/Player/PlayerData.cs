@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Base;
 using Enums;
-using GooglePlayGames;
 using Levels.Collectables;
 using Shop.Accessories.Persistence;
-using UI.CinematicWindows;
 using UnityEngine;
-using Zones;
 
 namespace Game.Player
 {
@@ -211,7 +208,7 @@ namespace Game.Player
 
 		private int CalculateXPThresholdForLevel()
 		{
-			return XPThresholdForLevel(CurrentLevel);
+			return XPThresholdForLevel(CurrentLevel + 1);
 		}
 
 		private int XPThresholdForLevel(int level)
