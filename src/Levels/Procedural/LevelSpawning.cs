@@ -68,6 +68,10 @@ namespace Levels.Procedural {
 		public Dictionary<TerrainPositionEnum, List<GameObject>> TerrainPositionHolder;
 
 		private void Start() {
+			if (Math.Abs(LevelDistance - -1) < TOLERANCE)
+			{
+				LevelDistance = StaticNumbers.MaxLevelDistance;
+			}
 			TerrainPositionHolder = new Dictionary<TerrainPositionEnum, List<GameObject>> {
 				{TerrainPositionEnum.Everywhere, new List<GameObject>()},
 				{TerrainPositionEnum.M0To100, new List<GameObject>()},
@@ -95,11 +99,6 @@ namespace Levels.Procedural {
 			CreateCollectableHolders();
 			CreateStartingPlatform();
 			Update(true);
-
-			if (Math.Abs(LevelDistance - -1) < TOLERANCE)
-			{
-				LevelDistance = StaticNumbers.MaxLevelDistance;
-			}
 		}
 
 		// This should be removed into a seperate read part of the hierarchy
