@@ -459,9 +459,10 @@ namespace UnityEngine
 
         private static void CheckVisibility()
         {
+            var cam = Camera.main;
             foreach (var r in LiveComponents<Renderer>())
             {
-                var visible = r.isVisible;
+                var visible = r.IsVisibleTo(cam);
                 if (r.wasVisible && !visible) Send(r.gameObject, "OnBecameInvisible");
                 r.wasVisible = visible;
             }
@@ -476,7 +477,7 @@ namespace UnityEngine
             public bool trigger;
         }
 
-        internal static void Touching(Collider body, Collider other, Rigidbody bodyRb, Dictionary<(int, int), Contact> now)
+        internal static void Touching(Collider body, Collider other, Dictionary<(int, int), Contact> now)
         {
             var key = body.id < other.id ? (body.id, other.id) : (other.id, body.id);
             if (now.ContainsKey(key)) return;
@@ -525,31 +526,23 @@ namespace UnityEngine
 
         internal static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
-            if (original is GameObject || original is Component)
+            var sourceGo = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var map = new Dictionary<Object, Object>();
+            Build(() =>
             {
-                var sourceGo = original as GameObject ?? ((Component)(Object)original).gameObject;
-                var map = new Dictionary<Object, Object>();
-                GameObject copy = null;
-                Build(() =>
+                var copy = CloneTree(sourceGo, map);
+                copy.name = sourceGo.name + "(Clone)";
+                foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
+                    Serializer.CopyFields(pair.Key, pair.Value, map);
+                if (position.HasValue)
                 {
-                    copy = CloneTree(sourceGo, map);
-                    copy.name = sourceGo.name + "(Clone)";
-                    foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
-                        Serializer.CopyFields(pair.Key, pair.Value, map);
-                    if (position.HasValue)
-                    {
-                        copy.transform.position = position.Value;
-                        copy.transform.rotation = rotation ?? Quaternion.identity;
-                        if (parent != null) copy.transform.SetParent(parent);
-                    }
-                    else if (parent != null) copy.transform.SetParent(parent, false);
-                });
-                return (T)map[original];
-            }
-            var clone = (T)Activator.CreateInstance(original.GetType(), true);
-            Serializer.CopyFields(original, clone, new Dictionary<Object, Object>());
-            clone.name = original.name + "(Clone)";
-            return clone;
+                    copy.transform.position = position.Value;
+                    copy.transform.rotation = rotation ?? Quaternion.identity;
+                    if (parent != null) copy.transform.SetParent(parent);
+                }
+                else if (parent != null) copy.transform.SetParent(parent, false);
+            });
+            return (T)map[original];
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)

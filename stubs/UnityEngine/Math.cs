@@ -215,6 +215,6 @@ namespace UnityEngine
         public static void InitState(int seed) { _rng = new System.Random(seed); }
         // The integer form never returns max (unless min == max); the float form may return either bound.
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
-        public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + _rng.Next(0, (1 << 24) + 1) / (float)(1 << 24) * (max - min);
     }
 }

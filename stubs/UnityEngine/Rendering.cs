@@ -16,16 +16,14 @@ namespace UnityEngine
 
         public Bounds bounds => new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
 
-        public bool isVisible
+        public bool isVisible => IsVisibleTo(Camera.main);
+
+        internal bool IsVisibleTo(Camera cam)
         {
-            get
-            {
-                var cam = Camera.main;
-                if (!enabled || cam == null || !gameObject.activeInHierarchy) return false;
-                var b = bounds;
-                Vector3 lo = cam.WorldToViewportPoint(b.min), hi = cam.WorldToViewportPoint(b.max);
-                return lo.x <= 1 && hi.x >= 0 && lo.y <= 1 && hi.y >= 0;
-            }
+            if (!enabled || cam == null || !gameObject.activeInHierarchy) return false;
+            var b = bounds;
+            Vector3 lo = cam.WorldToViewportPoint(b.min), hi = cam.WorldToViewportPoint(b.max);
+            return lo.x <= 1 && hi.x >= 0 && lo.y <= 1 && hi.y >= 0;
         }
 
         public Material sharedMaterial

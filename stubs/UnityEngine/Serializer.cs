@@ -28,7 +28,9 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
-            return t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
+            // Unity keeps the project's own [Serializable] classes, not the framework's collections.
+            return t.IsClass && !t.IsAbstract && t.Namespace?.StartsWith("System") != true &&
+                   t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         public static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth = 0)
