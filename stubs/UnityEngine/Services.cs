@@ -20,12 +20,14 @@ namespace UnityEngine.Advertisements
         public Action<ShowResult> resultCallback { get; set; }
     }
 
-    /// <summary>Initialize makes adverts ready; Show answers Finished when ready and Failed when not.</summary>
+    /// <summary>Initialize makes adverts ready; Show answers Finished when ready (Skipped if the player skips) and Failed when not.</summary>
     public static class Advertisement
     {
         /// <summary>True on the devices the game runs on; the host may say otherwise.</summary>
         public static bool isSupported { get; set; } = true;
         public static bool isInitialized { get; private set; }
+        /// <summary>The player closes the adverts shown before their end (host-facing).</summary>
+        public static bool PlayerSkips { get; set; }
 
         public static void Initialize(string gameId, bool testMode)
         {
@@ -35,12 +37,13 @@ namespace UnityEngine.Advertisements
         public static bool IsReady(string placementId) => isInitialized;
 
         public static void Show(string placementId, ShowOptions showOptions) =>
-            showOptions?.resultCallback?.Invoke(IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed);
+            showOptions?.resultCallback?.Invoke(!IsReady(placementId) ? ShowResult.Failed : PlayerSkips ? ShowResult.Skipped : ShowResult.Finished);
 
         internal static void Reset()
         {
             isSupported = true;
             isInitialized = false;
+            PlayerSkips = false;
         }
     }
 }
