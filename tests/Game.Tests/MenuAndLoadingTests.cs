@@ -468,6 +468,8 @@ namespace Game.Tests
             control.LoadBonusLevel();
             FramesUntilLevel();
             Assert.Equal("Bonus", EngineHost.ActiveScene);
+            // The order is at its end: leaving the bonus level reshuffles it.
+            Assert.Contains(Next(), all);
         }
     }
 }

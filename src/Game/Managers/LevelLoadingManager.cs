@@ -63,7 +63,7 @@ namespace Game.Managers
         private void Shuffle(GameLevelType currentLevelName)
         {
             _levelLoadingOrder.Shuffle();
-            if (currentLevelName != GameLevelType.MenuScreen)
+            if (_levelLoadingOrder.Exists(x => x.GameLevelType == currentLevelName))
             {
                 //move the current level to position 0 so we don't replay the same level next time;
                 int index = _levelLoadingOrder.FindIndex(x => x.GameLevelType == currentLevelName);
