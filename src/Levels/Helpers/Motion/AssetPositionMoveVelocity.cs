@@ -48,9 +48,9 @@ namespace Levels.Helpers.Motion
                 return;
             }
 
-            var xMove = _xPositionMoved >= XPositionMaxMove || !MoveOnXAxisActive ? 0.0f : XMovementSpeed * (NegativeXDirection ? -1 : 1);
-            var yMove = _yPositionMoved >= YPositionMaxMove || !MoveOnYAxisActive ? 0.0f : YMovementSpeed * (NegativeYDirection ? -1 : 1);
-            var zMove = _zPositionMoved >= ZPositionMaxMove || !MoveOnZAxisActive ? 0.0f : ZMovementSpeed * (NegativeZDirection ? -1 : 1);
+            var xMove = Mathf.Abs(_xPositionMoved) >= XPositionMaxMove || !MoveOnXAxisActive ? 0.0f : XMovementSpeed * (NegativeXDirection ? -1 : 1);
+            var yMove = Mathf.Abs(_yPositionMoved) >= YPositionMaxMove || !MoveOnYAxisActive ? 0.0f : YMovementSpeed * (NegativeYDirection ? -1 : 1);
+            var zMove = Mathf.Abs(_zPositionMoved) >= ZPositionMaxMove || !MoveOnZAxisActive ? 0.0f : ZMovementSpeed * (NegativeZDirection ? -1 : 1);
 
             gameObject.GetComponent<Rigidbody>().velocity = new Vector3(xMove, yMove, zMove);
         }
