@@ -104,6 +104,7 @@ namespace Game.Tests
         public void RockersAndPulsesTurnBackAtTheirBounds()
         {
             var rocker = Create<AssetPositionRocker>(r => { r.MoveOnXAxisActive = true; r.XPositionMinAndMax = Range(-1, 1); r.XMovementSpeed = 0.5f; });
+            var trembler = Create<AssetPositionRocker>(r => { r.MoveOnXAxisActive = true; r.XPositionMinAndMax = Range(0, 1); r.XMovementSpeed = 0.5f; });
             var tilter = Create<AssetRocker>(r => { r.RotateZActive = true; r.ZAngleMinAndMax = Range(-20, 20); r.ZRotationSpeed = 0.5f; });
             var wing = Create<WingRocker>(w => { w.RotateYActive = true; w.YRotateForwardFirst = false; w.YAngleMinAndMax = Range(-30, 10); w.YRotationSpeed = 100; });
             var flap = Create<RotateWingsAnimation>(w => { w.MinMax = Range(-9, 9); w.Speed = 90; });
@@ -112,12 +113,14 @@ namespace Game.Tests
             var pulsed = new GameObject("Value").transform;
 
             Assert.Equal((-1.04f, 1.04f), Sweep(60, () => (float)Math.Round(rocker.transform.position.x, 2)));
+            // A rocker whose minimum is its start turns back at every step, as the code says: it trembles in place.
+            Assert.Equal((-0.04f, 0f), Sweep(10, () => (float)Math.Round(trembler.transform.position.x, 2)));
             Assert.Equal((-20f, 20f), Sweep(60, () => (float)Math.Round(Signed(tilter.transform.rotation.eulerAngles.z), 2)));
             Assert.Equal((-30f, 10f), Sweep(60, () => (float)Math.Round(Signed(wing.transform.rotation.eulerAngles.y), 2)));
             // The counter takes the old step and the wing the reversed one: it swings from a step past -9 to a step short of 9.
             Assert.Equal((-10.8f, 7.2f), Sweep(60, () => (float)Math.Round(Signed(flap.transform.rotation.eulerAngles.y), 2)));
             Assert.Equal((0.8f, 1f), Sweep(30, () => (float)Math.Round(image.transform.localScale.x, 4)));
-            Assert.Equal((0.5f, 2f), Sweep(130, () => (float)Math.Round(text.transform.localScale.x, 4)));
+            Assert.Equal((0.5f, 2f), Sweep(150, () => (float)Math.Round(text.transform.localScale.x, 4)));
 
             PulseAnimation.DoPulse(pulsed.gameObject);
             var (low, high) = Sweep(99, () => pulsed.localScale.y);
