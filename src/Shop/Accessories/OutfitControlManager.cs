@@ -172,7 +172,7 @@ namespace Shop.Accessories
             {
                 return;
             }
-            BundleButton btnToUpdate= _bundleButtons.FirstOrDefault(x => x.Item.Name == e.UnlockedAccessory.Name);
+            BundleButton btnToUpdate= _bundleButtons.FirstOrDefault(x => x.Item.Name == e.BundleName);
             if (btnToUpdate == null)
             {
                 ProcessBundle(e.UnlockedAccessory, true);
