@@ -5,6 +5,8 @@
  * hidden. The pause buttons and that logic share _paused, so a state change does not unfreeze a
  * paused game. Restart and quit first record the level end on the player state, then go through
  * the loading scene via GlobalControl.
+ * While the last state handled is Dead, Update also runs the death timer each frame, so time
+ * stops TimeToRunAfterDeath after the death.
  */
 using Base;
 using Levels.Procedural;
@@ -81,7 +83,6 @@ namespace Game.Managers
                             }
 
                             PausePanel.SetActive(false);
-                            RunTimer();
 
                             break;
                         }
@@ -132,6 +133,10 @@ namespace Game.Managers
         void Update()
         {
             ProcessMotionState();
+            if (_lastMotionState == Enums.BoomBotRunningStateEnum.Dead)
+            {
+                RunTimer();
+            }
         }
 
 
