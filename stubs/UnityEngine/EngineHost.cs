@@ -138,7 +138,7 @@ namespace UnityEngine
         /// <summary>A particle of the system hits a collider: OnParticleCollision goes to both objects.</summary>
         public static void ParticleCollision(ParticleSystem system, Collider hit)
         {
-            system.collisions.Add(new ParticleCollisionEvent { colliderComponent = hit, intersection = hit.bounds.center });
+            system.collisions.Add(new ParticleCollisionEvent { colliderComponent = hit });
             Send(system.gameObject, "OnParticleCollision", hit.gameObject);
             Send(hit.gameObject, "OnParticleCollision", system.gameObject);
             system.collisions.Clear();
@@ -512,10 +512,8 @@ namespace UnityEngine
                     var otherRb = other.attachedRigidbody;
                     arg = new Collision
                     {
-                        collider = other,
                         gameObject = otherRb != null ? otherRb.gameObject : other.gameObject,
-                        rigidbody = otherRb,
-                        contacts = new[] { new ContactPoint { point = contact.point, thisCollider = self, otherCollider = other } }
+                        contacts = new[] { new ContactPoint { point = contact.point } }
                     };
                 }
                 foreach (var t in targets) Send(t, message, arg);
@@ -547,13 +545,12 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag };
             if (!source.activeSelf) go.SetActive(false);
             map[source] = go;
             if (source.transform is RectTransform sourceRect)
             {
                 var rect = (RectTransform)AddComponent(go, typeof(RectTransform));
-                rect.anchorMin = sourceRect.anchorMin;
                 rect.anchorMax = sourceRect.anchorMax;
             }
             go.transform.CopyFrom(source.transform);

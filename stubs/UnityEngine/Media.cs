@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public bool isPlaying => clip != null && Time.unscaledTime < _playingUntil;
         public void Play() => _playingUntil = Time.unscaledTime + (clip != null ? clip.length : 0);
-        public void Stop() => _playingUntil = -1;
     }
 
     public class AnimationClip : Object
@@ -81,7 +80,6 @@ namespace UnityEngine
     public struct ParticleCollisionEvent
     {
         public Component colliderComponent { get; internal set; }
-        public Vector3 intersection { get; internal set; }
     }
 
     public class ParticleSystem : Component

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
 
         internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -79,7 +78,6 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy =>
@@ -254,8 +252,6 @@ namespace UnityEngine
             _parent.children.Insert(Math.Max(0, Math.Min(index, _parent.children.Count)), this);
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
-
         // Self space: a rocket turned 90 degrees about y moves along +x on Vector3.forward.
         public void Translate(Vector3 translation) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
@@ -285,7 +281,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin;
         public Vector2 anchorMax = new Vector2(1, 1);
     }
 }

@@ -110,17 +110,14 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private readonly Color[] _pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            _pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) => _pixels[y * width + x] = color;
-        public Color GetPixel(int x, int y) => _pixels[y * width + x];
+        // Nothing is drawn, so pixels are not kept.
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 

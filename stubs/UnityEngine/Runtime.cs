@@ -29,7 +29,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         F,
         I,
         LeftControl
@@ -185,7 +184,6 @@ namespace UnityEngine
 
     public enum HideFlags
     {
-        None = 0,
         DontSave = 52
     }
 

@@ -32,29 +32,25 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
         public bool isLoaded => name != null && name == EngineHost.ActiveScene;
-        public string path => name == null ? null : SceneUtility.GetScenePathByBuildIndex(buildIndex);
     }
 
     public static class SceneManager
     {
         public static int sceneCountInBuildSettings => EngineHost.BuildOrder.Count;
 
-        public static Scene GetActiveScene() =>
-            new Scene { name = EngineHost.ActiveScene, buildIndex = EngineHost.BuildOrder.IndexOf(EngineHost.ActiveScene) };
+        public static Scene GetActiveScene() => new Scene { name = EngineHost.ActiveScene };
 
         public static Scene GetSceneByBuildIndex(int buildIndex) =>
             buildIndex >= 0 && buildIndex < EngineHost.BuildOrder.Count
-                ? new Scene { name = EngineHost.BuildOrder[buildIndex], buildIndex = buildIndex }
-                : new Scene { buildIndex = -1 };
+                ? new Scene { name = EngineHost.BuildOrder[buildIndex] }
+                : new Scene();
 
         public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
 

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
         public void Invoke() { foreach (var l in _listeners.ToArray()) l(); }
     }
 
@@ -22,7 +21,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (var l in _listeners.ToArray()) l(arg0); }
     }
 
@@ -30,7 +28,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => _listeners.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (var l in _listeners.ToArray()) l(arg0, arg1); }
     }
 }
