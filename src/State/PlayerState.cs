@@ -191,7 +191,7 @@ namespace State
             int completedTokens = (int) Math.Floor((LevelTokenCount * SessionMultiplier) *
                                   (GlobalControl.Instance.GetTokenMultiplier ? 2 : 1));
             TotalTokensCollected += completedTokens;
-            TokensBalance += completedTokens;
+            TokensBalance = GlobalControl.Instance.TokenBalance + completedTokens;
             DistanceOfLastDeath = LevelDistanceRun;
             SessionZone++;
             SessionTime += GlobalControl.Instance.TimeForSession;
@@ -228,11 +228,7 @@ namespace State
             SessionZone = 1;
             SessionJumpNumber = 0;
             SessionTime = 0f;
-            TotalDistanceRun = 0;
-            TotalScore = 0;
-            TotalTokensCollected = 0;
             PlayerXP.SessionXP = 0;
-            _playerDeaths = 0;
             SessionMultiplier = 1.0f;
             _accessoryUnlocksForSession = new List<IAccessoryUnlockConfig>();
         }
@@ -248,6 +244,7 @@ namespace State
             LevelScore = 0;
             LevelDistanceRun = 0;
             LevelJumpNumber = 0;
+            _playerDeaths = 0;
             _accessoryUnlocksForLevel = new List<IAccessoryUnlockConfig>();
         }
 
@@ -272,17 +269,17 @@ namespace State
             playerData.RocketLetterCollectables = RocketLetterCollectables;
             playerData.TokenBalance = TokensBalance;
 
-            playerData.TotalJumps += SessionJumpNumber;
+            playerData.TotalJumps += LevelJumpNumber;
             if (SessionFurtherstJump > playerData.FurthestJump)
             {
                 playerData.FurthestJump = SessionFurtherstJump;
             }
-            playerData.TotalZones += SessionZone;
+            playerData.TotalZones++;
             if (SessionZone > playerData.FurthestZone)
             {
                 playerData.FurthestZone = SessionZone;
             }
-            playerData.TimePlayed += SessionTime;
+            playerData.TimePlayed += GlobalControl.Instance.TimeForSession;
             GlobalControl.Instance.SavePlayerData();
         }
 

@@ -10,15 +10,27 @@ namespace Game.Tests
             for (var i = 0; i < tokens; i++) state.TokensCollected();
         }
 
+        private static void Zone(int frames)
+        {
+            EngineHost.RegisterScene("Zone", () => { });
+            EngineHost.LoadScene("Zone");
+            Frames(frames);
+        }
+
         [Fact]
-        public void LevelEndBanksTokensWithTheSessionAndTokenMultipliers()
+        public void LevelEndBanksTokensWithTheSessionAndTokenMultipliersAndAddsEachLevelToTheTotals()
         {
             var control = StartGame();
+            var data = control.GetPlayerData();
+            (data.TotalScore, data.TotalDistanceRun, data.TotalTokensCollected) = (4821, 5678, 1320);
             var state = control.CurrentPlayerState;
 
+            Zone(50);
             Collect(state, 10);
             state.ChangeScore(100);
             state.UpdateDistanceRun(50);
+            state.StartJump(0);
+            state.PlayerDied();
             state.LevelEnd(true);
             Assert.Equal(10, control.TokenBalance);
             Assert.Equal(1.1, state.SessionMultiplier, 6);
@@ -26,21 +38,29 @@ namespace Game.Tests
             Assert.Equal(100, state.SessionScore);
             Assert.Equal(0, state.LevelTokenCount);
 
+            control.TokenBalance += 47;
+            Zone(100);
             Collect(state, 10);
+            state.StartJump(0);
             state.LevelEnd(true);
-            Assert.Equal(21, control.TokenBalance);
+            Assert.Equal(57 + 11, control.TokenBalance);
 
             control.GetTokenMultiplier = true;
+            Zone(25);
             Collect(state, 10);
+            state.PlayerDied();
             state.LevelEnd(false);
-            Assert.Equal(21 + 24, control.TokenBalance);
+            Assert.Equal(68 + 24, control.TokenBalance);
             Assert.Equal(1.0, state.SessionMultiplier, 6);
             Assert.Equal(1, state.SessionZone);
             Assert.Equal(0, state.SessionScore);
 
             EngineHost.Reset();
             var saved = StartGame().GetPlayerData();
-            Assert.Equal(45, saved.TokenBalance);
+            Assert.Equal(92, saved.TokenBalance);
+            Assert.Equal((4921, 5728, 1365), (saved.TotalScore, saved.TotalDistanceRun, saved.TotalTokensCollected));
+            Assert.Equal((3, 2, 2), (saved.TotalZones, saved.TotalJumps, saved.TotalDeaths));
+            Assert.Equal(3.5, saved.TimePlayed, 3);
             Assert.Equal(50, saved.FurthestDistance, 6);
             Assert.Equal(4, saved.FurthestZone);
         }

@@ -101,6 +101,7 @@ namespace Motion.Player_Motion
             if (!GameplayGroups.SafeCollisionGroup.Contains(col.gameObject.tag))
             {
                 gameObject.GetComponent<MotionState>().UpdateMotionState(Enums.BoomBotRunningStateEnum.Dead);
+                Base.GlobalControl.Instance.CurrentPlayerState.PlayerDied();
             }
             else if (col.gameObject.CompareTag(StringLiterals.GroundStr))
             {
