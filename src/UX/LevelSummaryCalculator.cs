@@ -53,7 +53,7 @@ namespace UX
                 int updatedJumps = (int)Math.Floor(jumpNumber * (_i / AnimationTime));
 
                 UpdateUI(updatedDistance, updatedTokensCollected, updatedScore, updatedXP, updatedZone, updatedJumps);
-                _i += Time.deltaTime;
+                _i += Time.unscaledDeltaTime;
                 yield return null;
             }
 

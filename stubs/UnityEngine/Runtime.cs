@@ -16,11 +16,12 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            deltaTime = time = timeSinceLevelLoad = unscaledTime = 0;
+            deltaTime = time = timeSinceLevelLoad = unscaledTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1;
             fixedDeltaTime = EngineHost.FrameStep;

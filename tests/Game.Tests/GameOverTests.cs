@@ -245,6 +245,8 @@ namespace Game.Tests
             state.PlayerXP.AddXP(100);
             Level();
             Die();
+            Frames(300);
+            Assert.Equal(0, Time.timeScale);
 
             EngineHost.Click(_summary);
             var summary = _over.SummaryPanel;
@@ -317,6 +319,11 @@ namespace Game.Tests
             Assert.Equal("Crown", rank.UnlockPanel.GetComponentInChildren<Image>().sprite.name);
             Assert.Equal((0, 0), (control.FusionCellBalance, control.TokenBalance));
             Assert.Empty(control.UnlockedStandaloneAccessories);
+
+            rank.gameObject.SetActive(false);
+            rank.gameObject.SetActive(true);
+            Frames(1);
+            Assert.Equal("Crown", rank.UnlockPanel.GetComponentsInChildren<Image>().Single().sprite.name);
 
             rank.gameObject.SetActive(false);
             xp.AddXP(250);

@@ -2,7 +2,7 @@
  * Refreshes the rank panel each time it is enabled, showing the current and next rank, the XP
  * bounds, and a slider for progress through the current rank. It also previews, without granting,
  * the fusion cells, tokens and accessory icons the next rank unlocks, using the same lookups
- * RankUnlockedManager uses when that rank is reached.
+ * RankUnlockedManager uses when that rank is reached, in place of the icons of its last opening.
  */
 using Base;
 using Game.Player;
@@ -51,6 +51,11 @@ namespace Game.Managers.MainMenu
 
                 TokenGO.SetActive(config.Tokens > 0);
                 TokenText.text = config.Tokens + "x";
+            }
+
+            foreach (Transform t in UnlockPanel.transform)
+            {
+                if (t.gameObject != TokenGO && t.gameObject != FusionCellGO) Destroy(t.gameObject);
             }
 
             if (AllAccessories.Instance.RankBonusAccessories.ContainsKey(nextRank))
