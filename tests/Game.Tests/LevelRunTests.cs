@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Animation;
+using Base;
 using Enums;
 using Game.Managers;
 using Levels.Collectables;
@@ -216,6 +217,12 @@ namespace Game.Tests
             Assert.Equal(LoadingScene, EngineHost.ActiveScene);
             Assert.Equal((2, 1030, 3, 3 * 5 + 250f), (state.SessionZone, control.GetPlayerData().TotalScore, control.TokenBalance, state.PlayerXP.TotalXP));
             Assert.InRange(control.GetPlayerData().TotalDistanceRun, 110, 125);
+
+            var next = Load().Hud;
+            Frames(1);
+            Assert.Equal("Z2", next.ZoneTextGO.text);
+            state.AddLevelUnlockable(new GameObject().AddComponent<AccessoryUnlockConfig>());
+            Assert.Equal(new[] { next.CollectedItemParent.transform }, GameObject.FindGameObjectsWithTag("Untagged").Where(g => g.name == "Icon(Clone)").Select(g => g.transform.parent));
         }
 
         [Fact]
@@ -234,6 +241,9 @@ namespace Game.Tests
 
             Frames(250);
             Assert.Equal(0, Time.timeScale);
+
+            level.Ux.PlayAgain();
+            Assert.Equal(1, GlobalControl.Instance.GetPlayerData().TotalDeaths);
         }
 
         [Fact]

@@ -338,14 +338,10 @@ namespace Game.Tests
             Frames(151);
             Assert.True(Zoomed == Camera.main.transform.position);
 
-            // The rocket's path still holds the rewards handler: both panels open on arrival.
             menu.OutfitsClicked();
             Frames(151);
             Assert.True(menu.OutfitsPanel.activeSelf);
-            Assert.True(menu.RewardsPanel.activeSelf);
-            menu.BackButtonClicked();
             Assert.False(menu.RewardsPanel.activeSelf);
-            Assert.True(menu.OutfitsPanel.activeSelf);
             menu.BackButtonClicked();
             Assert.False(menu.OutfitsPanel.activeSelf);
             menu.BackButtonClicked();

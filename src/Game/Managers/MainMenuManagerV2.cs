@@ -183,6 +183,7 @@ namespace Game.Managers
             MainMenuPanel.SetActive(false);
             // The outfits panel appears only once the camera reaches the customisable rocket.
             var path = CustomisableRocket.GetComponent<CPC_CameraPath>();
+            path.Arrived -= RewardsArrived;
             path.Arrived += CustomisableCameraPathOnArrived;
             path.PlayPath(3);
         }
@@ -197,6 +198,7 @@ namespace Game.Managers
         {
             MainMenuPanel.SetActive(false);
             var path = CustomisableRocket.GetComponent<CPC_CameraPath>();
+            path.Arrived -= CustomisableCameraPathOnArrived;
             path.Arrived += RewardsArrived;
             path.PlayPath(3);
         }

@@ -58,6 +58,7 @@ namespace Game.Scoring
 
 		private void CurrentPlayerStateOnCollectedItemEvent(object sender, CollectedItemEventArgs e)
 		{
+			if (this == null) return; // the player state outlives this HUD's level
 			GameObject newIcon = Instantiate(CollectedItemPrefab, CollectedItemParent.transform);
 			newIcon.GetComponent<LevelSummaryCollectableHolder>().CollactableImage.sprite = e.UnlockConfig.IconSprite;
 		}
