@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's own work, and the host-facing side that the start (stubs/Host)
-// and the tests use: the frame loop with its messages and coroutines, Instantiate's cloning,
-// destruction, scenes, Resources, input state and physics messages.
+// and the tests use: the frame loop with its messages, coroutines and each camera's OnRenderImage,
+// Instantiate's cloning (with the inspector's event calls), destruction, scenes, Resources, input
+// state and physics messages.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Shader> Shaders = new Dictionary<string, Shader>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> MethodCache = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly Dictionary<(int, int), Contact> Contacts = new Dictionary<(int, int), Contact>();
-        private static int _buildDepth;
+        private static int _buildDepth, _messageDepth;
         private static string _pendingScene;
         private static float _fixedAccumulator;
 
@@ -60,8 +61,9 @@ namespace UnityEngine
             Contacts.Clear(); Log.Clear(); Exceptions.Clear();
             Keys.Clear(); Buttons.Clear(); MouseButtons.Clear(); Pressed.Clear(); Released.Clear(); HeldLastFrame.Clear();
             Axes.Clear(); MousePosition = Vector3.zero; TapCount = 0; TouchSupported = false;
-            _buildDepth = 0; _pendingScene = null; _fixedAccumulator = 0; ActiveScene = ""; IsEditor = false;
+            _buildDepth = _messageDepth = 0; _pendingScene = null; _fixedAccumulator = 0; ActiveScene = ""; IsEditor = false;
             Time.Reset();
+            Graphics.screen = new RenderTexture(Screen.width, Screen.height);
             PlayerPrefs.Forget();
             Advertisement.Reset();
         }
@@ -181,6 +183,8 @@ namespace UnityEngine
             RunCoroutines(false);
             foreach (var b in Scripts().Where(b => b.started)) Call(b, "LateUpdate");
             CheckVisibility();
+            foreach (var cam in LiveComponents<Camera>().Where(c => c.enabled))
+                Send(cam.gameObject, "OnRenderImage", new RenderTexture(Screen.width, Screen.height), null);
             foreach (var b in Scripts().Where(b => b.started)) Call(b, "OnGUI");
             RunCoroutines(true);
             foreach (var op in AsyncOperations.ToList()) op.Advance();
@@ -216,6 +220,9 @@ namespace UnityEngine
             if (Scenes.ContainsKey(name)) LoadScene(name);
             else Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
         }
+
+        /// <summary>True while the host or a test builds a scene or prefab: events take the inspector's calls.</summary>
+        internal static bool BuildingOutsideMessages => _buildDepth > 0 && _messageDepth == 0;
 
         internal static IEnumerable<GameObject> SceneObjects() =>
             Objects.Where(g => !g.isAsset && !g.destroyed && !g.markedForDestroy && g.activeInHierarchy).ToList();
@@ -386,12 +393,14 @@ namespace UnityEngine
             if (method == null) return;
             try
             {
+                _messageDepth++;
                 method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
             }
             catch (TargetInvocationException e)
             {
                 Report(e.InnerException ?? e);
             }
+            finally { _messageDepth--; }
         }
 
         internal static void Report(Exception e)

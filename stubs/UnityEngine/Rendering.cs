@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering side, which draws nothing: renderers with bounds from their
 // object's position and a size the prefab gives, materials that store what is set on them,
-// textures with a size, a camera with a plain orthographic projection, lights and IMGUI calls.
+// textures with a size, blits that record what each texture or the screen was drawn from, a camera
+// with a plain orthographic projection, lights and IMGUI calls.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -147,11 +148,14 @@ namespace UnityEngine
 
     public static class Graphics
     {
+        /// <summary>The screen, drawn on by a blit with no destination (host-facing).</summary>
+        public static RenderTexture screen { get; internal set; } = new RenderTexture(Screen.width, Screen.height);
+
         public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null);
 
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {
-            if (dest == null) return;
+            dest = dest ?? screen;
             dest.drawnFrom = source;
             dest.drawnWith = mat;
         }

@@ -1,12 +1,13 @@
 // Stand-in for Unity's serializer as Instantiate and AddComponent use it: which fields it keeps
 // (public or [SerializeField], of a serializable type), how it copies them (values, [Serializable]
-// classes, arrays and lists deep; references into the cloned hierarchy remapped), and the empty
-// values it gives fields that would otherwise be null.
+// classes, arrays and lists deep; references into the cloned hierarchy remapped; events' inspector
+// calls), and the empty values it gives fields that would otherwise be null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -37,6 +38,9 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(source.GetType()))
                 f.SetValue(target, Copy(f.GetValue(source), map, depth));
+            for (var t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(source) is UnityEventBase e && f.GetValue(target) is UnityEventBase copy) e.CopyInspectorCalls(copy, map);
         }
 
         private static object Copy(object value, Dictionary<Object, Object> map, int depth)

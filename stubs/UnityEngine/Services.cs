@@ -1,6 +1,7 @@
 // Stand-ins for the services the game calls: ads (UnityEngine.Advertisements), in-app purchase
 // (UnityEngine.Purchasing) and analytics (UnityEngine.Analytics). No ad network, store or
-// analytics server is reached. The store always answers unpaid.
+// analytics server is reached. The store always answers unpaid; its buttons start a purchase
+// when pressed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +78,8 @@ namespace UnityEngine.Purchasing
         Unknown
     }
 
+    /// <summary>The codeless purchase button: a press on the Button on its object starts the purchase.</summary>
+    [RequireComponent(typeof(UI.Button))]
     public class IAPButton : MonoBehaviour
     {
         public class OnPurchaseCompletedEvent : UnityEvent<Product>
@@ -90,6 +93,8 @@ namespace UnityEngine.Purchasing
         public string productId;
         public OnPurchaseCompletedEvent onPurchaseComplete { get; } = new OnPurchaseCompletedEvent();
         public OnPurchaseFailedEvent onPurchaseFailed { get; } = new OnPurchaseFailedEvent();
+
+        private void Start() => GetComponent<UI.Button>().onClick.AddListener(Purchase);
 
         /// <summary>The player buys the product: no payment can be taken here, so it fails.</summary>
         public void Purchase()

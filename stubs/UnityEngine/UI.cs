@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events) and UIBehaviour
 // (UnityEngine.EventSystems): components that hold what the scripts set, and events that call
-// their listeners. Nothing is drawn.
+// their listeners and keep the inspector's calls apart for Instantiate to copy. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -10,25 +10,50 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public class UnityEvent
+    /// <summary>
+    /// The listeners of an event. Those added while the host or a test builds a scene or prefab,
+    /// outside the game's own messages, stand for the calls set in the inspector: Instantiate copies
+    /// them; listeners added by scripts at run time are not copied.
+    /// </summary>
+    public abstract class UnityEventBase
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void Invoke() { foreach (var l in _listeners.ToArray()) l(); }
+        internal readonly List<Delegate> Listeners = new List<Delegate>();
+        internal readonly List<Delegate> InspectorCalls = new List<Delegate>();
+
+        protected void Add(Delegate call)
+        {
+            Listeners.Add(call);
+            if (EngineHost.BuildingOutsideMessages) InspectorCalls.Add(call);
+        }
+
+        /// <summary>Copies the inspector's calls, pointed at the clone's own objects where <paramref name="map"/> holds their targets.</summary>
+        internal void CopyInspectorCalls(UnityEventBase target, Dictionary<Object, Object> map)
+        {
+            foreach (var call in InspectorCalls)
+            {
+                var copy = call.Target is Object o && map.TryGetValue(o, out var clone) ? Delegate.CreateDelegate(call.GetType(), clone, call.Method) : call;
+                target.Listeners.Add(copy);
+                target.InspectorCalls.Add(copy);
+            }
+        }
     }
 
-    public class UnityEvent<T0>
+    public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-        public void Invoke(T0 arg0) { foreach (var l in _listeners.ToArray()) l(arg0); }
+        public void AddListener(UnityAction call) => Add(call);
+        public void Invoke() { foreach (UnityAction l in Listeners.ToArray()) l(); }
     }
 
-    public class UnityEvent<T0, T1>
+    public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) => _listeners.Add(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var l in _listeners.ToArray()) l(arg0, arg1); }
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in Listeners.ToArray()) l(arg0); }
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> l in Listeners.ToArray()) l(arg0, arg1); }
     }
 }
 

@@ -31,12 +31,11 @@ namespace Game.Tests
             }, "Main Camera");
         }
 
-        /// <summary>Sends a frame through the effect, as the camera does after rendering; gives what was drawn.</summary>
-        private static RenderTexture Render(ShaderView view, RenderTexture source)
+        /// <summary>A frame, which the camera sends through the effect after rendering; gives what reached the screen.</summary>
+        private static RenderTexture Render()
         {
-            var dest = new RenderTexture(1920, 1080);
-            EngineHost.Send(view.gameObject, "OnRenderImage", source, dest);
-            return dest;
+            Frames(1);
+            return Graphics.screen;
         }
 
         [Fact]
@@ -54,17 +53,16 @@ namespace Game.Tests
             view.currentShaderIndex = cross;
 
             Assert.Equal(3f, view.scale);
-            var source = new RenderTexture(1920, 1080);
-            var drawn = Render(view, source);
+            var drawn = Render();
             Assert.Equal("(192.00, 54.00, 0.00, 0.00)", drawn.drawnWith.GetVector("_Resolution").ToString());
             Assert.Equal("(64.00, 54.00, 0.00, 0.00)", drawn.drawnWith.GetVector("_ItemsAmount").ToString());
             Assert.Equal(90, drawn.drawnWith.GetTexture("_ItemTex").width);
             var canvas = (RenderTexture)drawn.drawnFrom;
             Assert.Equal((192, 54, FilterMode.Point), (canvas.width, canvas.height, canvas.filterMode));
-            Assert.Same(source, canvas.drawnFrom);
+            Assert.Equal((1920, 1080), (canvas.drawnFrom.width, canvas.drawnFrom.height));
 
             view.scale = 2;
-            Assert.Equal("(128.00, 36.00, 0.00, 0.00)", Render(view, source).drawnWith.GetVector("_Resolution").ToString());
+            Assert.Equal("(128.00, 36.00, 0.00, 0.00)", Render().drawnWith.GetVector("_Resolution").ToString());
 
             view.alphaOnStart = false;
             Assert.Equal(0.25f, camera.backgroundColor.a);
@@ -88,7 +86,7 @@ namespace Game.Tests
             {
                 view.currentShaderIndex = Array.IndexOf(names, name);
                 Assert.Equal(scale, view.scale);
-                var material = Render(view, new RenderTexture(1920, 1080)).drawnWith;
+                var material = Render().drawnWith;
                 Assert.Equal(resolution, material.GetVector("_Resolution").ToString());
                 Assert.Equal(items, material.GetVector("_ItemsAmount").ToString());
             }
@@ -109,16 +107,15 @@ namespace Game.Tests
             Assert.Contains("Shader 'Beltetor/CrossOutput-android' not found.", EngineHost.Log);
             Assert.Contains("Shader 'Beltetor/StitchOutput-android' not found.", EngineHost.Log);
             view.currentShaderIndex = 1;
-            var source = new RenderTexture(1920, 1080);
-            var drawn = Render(view, source);
-            Assert.Same(source, drawn.drawnFrom);
+            var drawn = Render();
+            Assert.Equal((1920, 1080), (drawn.drawnFrom.width, drawn.drawnFrom.height));
             Assert.Null(drawn.drawnWith);
 
             EngineHost.Reset();
             view = Camera(stitchTexture: false);
             Assert.Equal(new[] { "Cross stitch" }, (string[])Field(view, "m_shaderNames"));
             Assert.Equal(2, EngineHost.Log.Count(l => l == "Texture 'Textures/__StitchView_StitchesImage' not found."));
-            Assert.NotNull(Render(view, source).drawnWith);
+            Assert.NotNull(Render().drawnWith);
         }
 
         [Fact]

@@ -54,6 +54,14 @@ namespace Game.Tests
 
         private static GameObject PrefabWith<T>(string name) where T : Component => Fill(EngineHost.Prefab(name).AddComponent<T>()).gameObject;
 
+        /// <summary>The outfit button prefab: its button calls its own HandleClick, as set in the inspector.</summary>
+        private static GameObject OutfitButtonPrefab()
+        {
+            var button = PrefabWith<OutfitButton>("OutfitButton").GetComponent<OutfitButton>();
+            button.ButtonComponent.onClick.AddListener(button.HandleClick);
+            return button.gameObject;
+        }
+
         private static GameObject Part(string name, OutfitTypeEnum type)
         {
             var go = EngineHost.Prefab(name);
@@ -123,8 +131,11 @@ namespace Game.Tests
             m.BundleButtonPrefab = PrefabWith<BundleButtonStrip>("Strip");
             var strip = m.BundleButtonPrefab.GetComponent<BundleButtonStrip>();
             strip.CostumeButtonPrefab = PrefabWith<BundleButton>("BundleButton");
-            m.OutfitButton = strip.AccessoryButtonPrefab = PrefabWith<OutfitButton>("OutfitButton");
+            m.OutfitButton = strip.AccessoryButtonPrefab = OutfitButtonPrefab();
             Fill(m);
+            m.PromotionIAPButton.productId = AllCostumesIAPDiscount;
+            m.PromotionIAPButton.onPurchaseComplete.AddListener(Child(m.gameObject, "IAP").AddComponent<IAPManager>().SuccessfulTransaction);
+            m.PromotionIAPButton.onPurchaseComplete.AddListener(_ => m.BuyAllOutfitPromotion());
             foreach (var tab in new[] { m.AllButtonGO, m.HeadButtonGO, m.BodyButtonGO, m.ArmsButtonGO, m.ShoesButtonGO }) tab.AddComponent<Button>();
         });
 
@@ -134,13 +145,14 @@ namespace Game.Tests
             m.PortalPlayer = Rocket();
             m.CharacterPlayer = Rocket();
             m.RewardButtonPrefab = PrefabWith<BundleButton>("RewardButton");
-            m.AccessoryButtonPrefab = PrefabWith<OutfitButton>("OutfitButton");
+            m.AccessoryButtonPrefab = OutfitButtonPrefab();
             Fill(m);
             foreach (var panel in new[] { m.SuccessPanel, m.FailurePanel, m.TokenErrorPanel, m.FusionErrorPanel }) panel.SetActive(false);
         });
 
         private static BundleButton[] BundleButtons(GameObject panel) => panel.GetComponentsInChildren<BundleButton>();
         private static OutfitButton Button(GameObject panel, string name) => panel.GetComponentsInChildren<OutfitButton>().First(b => b.Name == name);
+        private static void Press(OutfitButton button) => EngineHost.Click(button.ButtonComponent);
 
         // ---------- job 24: store and purchases ----------
 
@@ -202,7 +214,7 @@ namespace Game.Tests
                 Assert.Equal(lit, Array.FindIndex(images, i => i.enabled));
                 Assert.Single(images, i => i.enabled);
             }
-            _buy[DoubleTokens].Purchase();
+            EngineHost.Click(_buy[DoubleTokens].GetComponent<Button>());
             Assert.Equal(new[] { DoubleTokens }, _failed);
             Assert.False(control.GetTokenMultiplier);
             Assert.False(Off(store.TokenButtonDisabler));
@@ -282,7 +294,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Cap", "PirateBoots", "PirateGloves", "PirateHat", "PirateSuit" },
                 m.AllAccessoriesPanel.GetComponentsInChildren<OutfitButton>(true).Select(b => b.Name).OrderBy(n => n));
 
-            Button(m.gameObject, "Cap").HandleClick();
+            Press(Button(m.gameObject, "Cap"));
             Frames(1);
             Assert.All(rockets, r => Assert.Empty(Worn(r)));
             Assert.True(m.OutfitPlayer.GetComponent<RocketDefaultParts>().HeadParts[0].activeSelf);
@@ -381,7 +393,7 @@ namespace Game.Tests
             m.AllOutfitsCLicked();
             Assert.True(m.CostumePanel.activeSelf && !m.AllAccessoriesParentPanel.activeSelf && m.AllButtonImage.enabled);
 
-            knight.BundleButtonStrip.OutfitButtons[Head].HandleClick();
+            Press(knight.BundleButtonStrip.OutfitButtons[Head]);
             Frames(1);
             Assert.False(m.HeadButtonNotification.activeSelf || m.MmCharacterButtonNotification.activeSelf || m.AllButtonNotification.activeSelf);
             Assert.Equal(new[] { "KnightHat" }, Worn(m.PortalPlayer));
@@ -432,11 +444,8 @@ namespace Game.Tests
             Assert.Equal(4, control.EquippedAccessories.Count);
 
             var promotion = m.PromotionIAPButton;
-            promotion.productId = AllCostumesIAPDiscount;
-            promotion.onPurchaseComplete.AddListener(Child(m.gameObject, "IAP").AddComponent<IAPManager>().SuccessfulTransaction);
-            promotion.onPurchaseComplete.AddListener(_ => m.BuyAllOutfitPromotion());
             m.OpenPromotionPanel();
-            promotion.Purchase();
+            EngineHost.Click(promotion.GetComponent<Button>());
             Frames(1);
             Assert.True(m.PromotionPanel.activeSelf);
             Assert.Equal(2, BundleButtons(m.CostumePanel).Length);
@@ -509,7 +518,7 @@ namespace Game.Tests
             Assert.Equal(1, control.FusionCellBalance);
             m.CloseFusionCellErrorPanel();
 
-            Button(m.TokenRewardAccPanel, "Cap").HandleClick();
+            Press(Button(m.TokenRewardAccPanel, "Cap"));
             Assert.True(m.TokenUnlockPanel.activeSelf && !m.AdvertUnlockPanel.activeSelf);
             m.TokenUnlock(350);
             Assert.True(m.TokenErrorPanel.activeSelf);
@@ -532,7 +541,7 @@ namespace Game.Tests
             Assert.Empty(control.EquippedAccessories);
 
             control.FusionCellBalance = 8;
-            Button(m.TokenRewardAccPanel, "KnightHat").HandleClick();
+            Press(Button(m.TokenRewardAccPanel, "KnightHat"));
             m.FusionCellUnlockToken(3);
             m.UnlockAccessoryEvent(true);
             Frames(1);
