@@ -26,31 +26,21 @@ namespace Game.Tests
         [Fact]
         public void TheDeathMarkerStandsAtTheLastDeathAndStandsDownOncePassed()
         {
-            var control = StartGame();
-            control.GetPlayerData().DistanceOfLastDeath = 100;
+            StartGame().GetPlayerData().DistanceOfLastDeath = 60;
             var marker = EngineHost.Prefab("Marker");
             foreach (var part in new[] { "Cross", "Flag" }) Prefab<MeshCollider>(part).AddComponent<Rigidbody>().transform.SetParent(marker.transform);
-            GameObject rocket = null;
-            EngineHost.Build(() =>
-            {
-                rocket = Obj(BBRocketCharacterName, Obj("CharacterBase"));
-                Obj("DeathMarker").AddComponent<DeathMarker>().DeathMarkerGO = marker;
-            });
-            var state = State;
-            Frames(1);
-            Assert.Null(GameObject.Find("Marker(Clone)"));
-
-            state.UpdateDistanceRun(70);
-            rocket.transform.position = new Vector3(75, 1, 0);
-            Frames(1);
-            var placed = GameObject.Find("Marker(Clone)");
-            Assert.Equal(new Vector3(105, 1, 0), placed.transform.position);
-            Assert.Equal("CharacterBase", placed.transform.parent.name);
+            Load(c => Obj("DeathMarker").AddComponent<DeathMarker>().DeathMarkerGO = marker);
+            GameObject placed;
+            while ((placed = GameObject.Find("Marker(Clone)")) == null && State.LevelDistanceRun < 21) Frames(1);
+            Assert.InRange(State.LevelDistanceRun, 20, 21);
+            Near(new Vector3(60 + 3.4f, 1, 0), placed.transform.position); // the run started at x 3.4
+            Assert.Equal(CharacterBaseStr, placed.transform.parent.name);
             var parts = placed.GetComponentsInChildren<Rigidbody>();
-            Assert.All(parts, p => Assert.True(p.useGravity && p.GetComponent<MeshCollider>().enabled));
-
-            state.UpdateDistanceRun(26);
-            rocket.transform.position = new Vector3(101, 1, 0);
+            for (var far = true; far; far = placed.transform.position.x - Rocket.transform.position.x >= 5)
+            {
+                Assert.All(parts, p => Assert.True(p.useGravity && p.GetComponent<MeshCollider>().enabled));
+                Frames(1);
+            }
             Frames(1);
             Assert.All(parts, p => Assert.False(p.useGravity || p.GetComponent<MeshCollider>().enabled));
         }

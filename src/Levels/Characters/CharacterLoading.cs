@@ -24,6 +24,7 @@ namespace Levels.Characters
             var playerResource = Resources.Load<GameObject>(ResourceLocationHelper.GetPlayerResourceLocation());
             
             _player = Instantiate<GameObject>(playerResource,_characterBaseGO.transform);
+            _player.name = StringLiterals.BBRocketCharacterName;
 
             OutfitLoader.CreateComponent(_player, _player).SetupEquippedOutfit();
 
