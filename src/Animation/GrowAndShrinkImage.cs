@@ -14,7 +14,7 @@ namespace Animation
 
         void Start()
         {
-            _deltaChange = ChangeSpeed * Time.deltaTime;
+            _deltaChange = ChangeSpeed;
         }
 
         void Update()
@@ -32,7 +32,7 @@ namespace Animation
                 _forwards = true;
             }
 
-            var newX = currentScale.x + (_forwards ? 1 : -1) * _deltaChange;
+            var newX = currentScale.x + (_forwards ? 1 : -1) * _deltaChange * Time.deltaTime;
             if (_forwards && newX > MaxSize)
             {
                 newX = MaxSize;

@@ -35,7 +35,6 @@ namespace Animation
                 {
                     _currentRatio = Mathf.MoveTowards(_currentRatio, GrowthBound, ApproachSpeed);
                     _text.transform.localScale = Vector3.one * _currentRatio;
-                    _text.text = "Growing!";
                     yield return new WaitForEndOfFrame();
                 }
 
@@ -43,7 +42,6 @@ namespace Animation
                 {
                     _currentRatio = Mathf.MoveTowards(_currentRatio, ShrinkBound, ApproachSpeed);
                     _text.transform.localScale = Vector3.one * _currentRatio;
-                    _text.text = "Shrinking!";
                     yield return new WaitForEndOfFrame();
                 }
             }

@@ -12,12 +12,12 @@ namespace Animation
 
         void Start()
         {
-            _rotateZ = Speed * Time.deltaTime * (CW ? 1 : -1);
+            _rotateZ = Speed * (CW ? 1 : -1);
         }
 
         void Update()
         {
-            gameObject.transform.Rotate(0, 0,  _rotateZ);
+            gameObject.transform.Rotate(0, 0,  _rotateZ * Time.deltaTime);
         }
     }
 }

@@ -13,19 +13,19 @@ namespace Animation
 
         void Start()
         {
-            _rotatey = Speed * Time.deltaTime * (CW ? 1 : -1);
+            _rotatey = Speed * (CW ? 1 : -1);
         }
 
         void Update()
         {
-            _rotated += _rotatey;
+            _rotated += _rotatey * Time.deltaTime;
             if (_rotated >= MinMax.Maximum || _rotated <= MinMax.Minimum)
             {
                 CW = !CW;
                 _rotatey = _rotatey * -1;
             }
 
-            gameObject.transform.Rotate(0, _rotatey, 0);
+            gameObject.transform.Rotate(0, _rotatey * Time.deltaTime, 0);
         }
     }
 }

@@ -109,7 +109,8 @@ namespace Game.Tests
             var wing = Create<WingRocker>(w => { w.RotateYActive = true; w.YRotateForwardFirst = false; w.YAngleMinAndMax = Range(-30, 10); w.YRotationSpeed = 100; });
             var flap = Create<RotateWingsAnimation>(w => { w.MinMax = Range(-9, 9); w.Speed = 90; });
             var image = Create<GrowAndShrinkImage>();
-            var text = Create<GrowAndShrinkTextAnimation>(t => t.gameObject.AddComponent<Text>());
+            var wheel = Create<RotateAnimation>();
+            var text = Create<GrowAndShrinkTextAnimation>(t => t.gameObject.AddComponent<Text>().text = "Tap");
             var pulsed = new GameObject("Value").transform;
 
             Assert.Equal((-1.04f, 1.04f), Sweep(60, () => (float)Math.Round(rocker.transform.position.x, 2)));
@@ -121,6 +122,14 @@ namespace Game.Tests
             Assert.Equal((-10.8f, 7.2f), Sweep(60, () => (float)Math.Round(Signed(flap.transform.rotation.eulerAngles.y), 2)));
             Assert.Equal((0.8f, 1f), Sweep(30, () => (float)Math.Round(image.transform.localScale.x, 4)));
             Assert.Equal((0.5f, 2f), Sweep(150, () => (float)Math.Round(text.transform.localScale.x, 4)));
+            Assert.Equal("Tap", text.GetComponent<Text>().text);
+
+            // Paused, the frame-timed animations stand still.
+            Time.timeScale = 0;
+            var held = (flap.transform.rotation, wheel.transform.rotation, image.transform.localScale);
+            Frames(5);
+            Assert.Equal(held, (flap.transform.rotation, wheel.transform.rotation, image.transform.localScale));
+            Time.timeScale = 1;
 
             PulseAnimation.DoPulse(pulsed.gameObject);
             var (low, high) = Sweep(99, () => pulsed.localScale.y);
