@@ -190,7 +190,7 @@ namespace Base
                 HeadAccessoryUnlocked = true,
                 LegsAccessoryUnlocked = true
             };
-            PlayerData.UnlockedBundles.Add(bundle.Name, unlockedBundle);
+            PlayerData.UnlockedBundles[bundle.Name] = unlockedBundle;
             if (UnlockedBundleEvent != null)
             {
                 UnlockedBundleEvent(this, new AccessoryBundleUnlockedEvertArgs(bundle, equipped));

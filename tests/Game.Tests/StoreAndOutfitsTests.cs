@@ -497,6 +497,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAdvertUnlocksABundleThatHasAPartWonInALevel()
+        {
+            var robot = Bundle("Robot", BundleTypeEnum.Advert);
+            var control = StartGame();
+            control.AddInGameUnlockedBundlePart("Robot", Head, false);
+            control.AddAdvertUnlockedBundle(robot, false);
+            EngineHost.Reset();
+            Assert.True(StartGame().UnlockedBundles["Robot"].BundleFullyUnlocked());
+        }
+
+        [Fact]
         public void RewardsUnlockForTokensOrFusionCellsAndReportWhatIsShort()
         {
             Bundle("Robot", BundleTypeEnum.Advert);
