@@ -139,8 +139,11 @@ namespace Game.Tests
             }).transform;
             Frames(1);
             Near(new Vector3(14 * 0.02f / 0.5f, 1, -10), follow.position);
+            // One transition at a time: it runs its course to halfway before the next begins.
+            Frames(12);
+            Near(new Vector3(14 * 0.52f, 1, -10), follow.position);
 
-            Frames(100);
+            Frames(88);
             Assert.InRange(follow.position.x, 13.02f, 14);
             Assert.Equal((1f, -10f), (follow.position.y, follow.position.z));
             var settled = follow.position;

@@ -20,6 +20,7 @@ namespace Game.CameraHelper
         public float xOffset = 0f;
         public float TransitionDuration = 2.5f;
         Camera _mainCam;
+        Coroutine _transition;
 
         void Start()
         {
@@ -45,10 +46,10 @@ namespace Game.CameraHelper
 
             var viewPoint = _mainCam.WorldToViewportPoint(OptionalTarget.position);
 
-            if (viewPoint.x >= 0.33 || viewPoint.y <= 0.3f || viewPoint.y >= 0.55f)
+            if ((viewPoint.x >= 0.33 || viewPoint.y <= 0.3f || viewPoint.y >= 0.55f) && _transition == null)
             {
 
-                StartCoroutine(Transition());
+                _transition = StartCoroutine(Transition());
             }
         }
 
@@ -70,6 +71,7 @@ namespace Game.CameraHelper
                 transform.position = Vector3.Lerp(startingPos, target, t);
                 yield return 0;
             }
+            _transition = null;
         }
     }
 }
