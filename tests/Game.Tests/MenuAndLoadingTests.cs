@@ -327,6 +327,9 @@ namespace Game.Tests
             menu.BackButtonClicked();
             Assert.False(menu.SettingsPanel.activeSelf);
             Assert.True(menu.MainMenuPanel.activeSelf);
+            ClickAt(100, 100);
+            Frames(110);
+            Assert.False(menu.HomePanel.activeSelf);
 
             menu.RewardsClicked();
             Assert.False(menu.MainMenuPanel.activeSelf);

@@ -33,8 +33,7 @@ namespace Game.Managers
         public OutfitControlManager OutfitControlManager;
         
         /// <summary>
-        /// True while the tap-to-start screen is up; ZoomPathOnArrived and the last branch of
-        /// BackButtonClicked clear it.
+        /// True while the tap-to-start screen is up; ZoomPathOnArrived clears it.
         /// </summary>
         private bool _waitingScreenActive = true;
 
@@ -141,13 +140,12 @@ namespace Game.Managers
 
         /// <summary>
         /// Checks the settings, rewards and outfits panels in that order and closes only the first
-        /// active one. Because _waitingScreenActive is set first, those three branches leave the
-        /// menu in waiting mode; only the final branch, which returns to the home panel, clears it
-        /// again.
+        /// active one; with none open it returns to the home panel. No branch goes back to the
+        /// waiting mode.
         /// </summary>
         public void BackButtonClicked()
         {
-            _waitingScreenActive = true;
+            _waitingScreenActive = false;
             if (SettingsPanel.activeSelf)
             {
                 SettingsPanel.SetActive(false);
@@ -184,6 +182,7 @@ namespace Game.Managers
             // The outfits panel appears only once the camera reaches the customisable rocket.
             var path = CustomisableRocket.GetComponent<CPC_CameraPath>();
             path.Arrived -= RewardsArrived;
+            path.Arrived -= CustomisableCameraPathOnArrived;
             path.Arrived += CustomisableCameraPathOnArrived;
             path.PlayPath(3);
         }
@@ -199,6 +198,7 @@ namespace Game.Managers
             MainMenuPanel.SetActive(false);
             var path = CustomisableRocket.GetComponent<CPC_CameraPath>();
             path.Arrived -= CustomisableCameraPathOnArrived;
+            path.Arrived -= RewardsArrived;
             path.Arrived += RewardsArrived;
             path.PlayPath(3);
         }
