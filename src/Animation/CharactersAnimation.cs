@@ -81,7 +81,7 @@ namespace Animation
         {
             var currentState = _animator.GetCurrentAnimatorStateInfo(0);
 
-            if (currentState.IsName(_lastPlayedAnimation) && _lastPlayedAnimation != "Run")
+            if (currentState.IsName(_lastPlayedAnimation) && _lastPlayedAnimation != _runAnimationName)
             {
                 return;
             }

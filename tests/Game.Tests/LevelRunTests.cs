@@ -56,6 +56,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARunClipOfAnotherNameStillGivesWayToTheJump()
+        {
+            StartGame();
+            RegisterPrefabs().GetComponent<Animator>().runtimeAnimatorController.animationClips[0] = new AnimationClip("RunLoop");
+            Load();
+            Frames(20);
+            Assert.True(Playing("RunLoop"));
+            EngineHost.SetButton(JumpStr, true);
+            Frames(1);
+            Assert.True(Playing("Jump", "Jump2"));
+        }
+
+        [Fact]
         public void AStuckOrFallenRocketDiesAndARestartRebornsItOnAPlatformAhead()
         {
             StartGame();
