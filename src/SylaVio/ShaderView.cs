@@ -123,6 +123,7 @@ namespace SylaVio
             }
             set
             {
+                if (m_alphaOnStart == value) return;
                 m_alphaOnStart = value;
                 SetupCameraBackground(m_alphaOnStart);
             }
@@ -160,7 +161,7 @@ namespace SylaVio
 
         void Start()
         {
-            SetupCameraBackground(m_alphaOnStart);
+            if (m_alphaOnStart) SetupCameraBackground(true);
         }
 
         void OnEnable()
@@ -199,8 +200,8 @@ namespace SylaVio
             {
                 if(value)
                 {
-                    // Records whatever alpha is present at this call, so a second true call would
-                    // save the already forced 1.
+                    // Records whatever alpha is present at this call; the setter skips a repeated
+                    // true, so the forced 1 is not saved over it.
                     sourceAlpha = Camera.backgroundColor.a;
                     Camera.backgroundColor = new Color(Camera.backgroundColor.r, Camera.backgroundColor.g, Camera.backgroundColor.b, 1f);
                 }

@@ -43,6 +43,7 @@ namespace UX
         private IEnumerator UpdateSummaryPanel(double distance, int tokensCollected, float score, float xp,
             int zoneNumber, int jumpNumber)
         {
+            _i = 0;
             while (_i < AnimationTime)
             {
                 double updatedDistance = distance * (_i / AnimationTime);

@@ -238,7 +238,7 @@ namespace Game.Bonus
             return new DailyBonusPrize
             {
                 Quantity = prizeMeta.Quantity,
-                PrizeType = PrizeTypeEnum.Tokens,
+                PrizeType = prizeMeta.PrizeType,
                 Image = prizeMeta.Image
             };
         }

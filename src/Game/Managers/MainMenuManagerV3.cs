@@ -3,7 +3,7 @@
  * an editor-only level picker, and panels that open either directly or after a camera path
  * arrives. Start skips the waiting screen when GlobalControl reports that a level has already been
  * played, then fills the readouts once. After that, the balance labels follow GlobalControl
- * through its update events. Leaving the waiting screen also opens the limited-time offer, but
+ * through its update events until the menu is destroyed. Leaving the waiting screen also opens the limited-time offer, but
  * only while a flag on GlobalControl is unset.
  */
 using System;
@@ -158,6 +158,12 @@ namespace Game.Managers
             {
                 TokenBalancetext.text = GlobalControl.Instance.TokenBalance.ToString("N0");
             }
+        }
+
+        private void OnDestroy()
+        {
+            GlobalControl.Instance.TokensBalanceUpdated -= PlayerDataOnTokensBalanceUpdated;
+            GlobalControl.Instance.FusionCellBalanceUpdated -= PlayerDataOnFusionCellBalanceUpdated;
         }
 
         /// <summary>

@@ -195,7 +195,7 @@ namespace Game.Player
 			TotalXP += XP;
 			_needsRecalculating = true;
 
-			if (TotalXP >= MaxXPForCurrentLevel)
+			while (TotalXP >= MaxXPForCurrentLevel)
 			{
 				GoneUpInLevel = true;
 				CurrentLevel++;

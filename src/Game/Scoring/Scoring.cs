@@ -77,6 +77,7 @@ namespace Game.Scoring
 			if (_bbRocket == null) // quick fix because when we die and start from beginning sometimes its notinstantiated immediately
 			{
 				_bbRocket = FindPlayer();
+				if (_bbRocket == null) return;
                 _motionState = _bbRocket.GetComponent<MotionState>();
 				_playerStartPosition = _playersLastXPosition = _bbRocket.transform.position.x;
 			}
