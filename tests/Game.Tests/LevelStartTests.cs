@@ -173,5 +173,16 @@ namespace Game.Tests
             }, Block("Ground"));
             Assert.Equal(new[] { "StartPlatform", "Ground", "Middle", "Ground", "Ground", "Ground", "Ground" }, Drive(60));
         }
+
+        [Fact]
+        public void ALevelWithoutAPrefabParentRestartsTheRocket()
+        {
+            StartGame();
+            var level = Load(c => { c.OveridePlayerSpeed = true; c.PlayerSpeedOverride = 0; });
+            GameObject.FindWithTag(PrefabParentStr).tag = "Untagged";
+            Frames(155);
+            level.Ux.Reload();
+            Assert.Equal(BoomBotRunningStateEnum.Running, Motion);
+        }
     }
 }

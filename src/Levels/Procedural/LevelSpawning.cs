@@ -535,7 +535,9 @@ namespace Levels.Procedural {
 			runningLinePrefabConfig.SetSize = prefabMetrics.PrefabSize;
 			var position = new Vector3(respawnPositionXPosition - (runningLinePrefabConfig.PrefabLength / 2),
 				RunningLineYOffset);
-			var newTerrain = Instantiate(restartPlatform, position, Quaternion.identity, _prefabParentGO.transform);
+			var newTerrain = _prefabParentGO != null
+				? Instantiate(restartPlatform, position, Quaternion.identity, _prefabParentGO.transform)
+				: Instantiate(restartPlatform, position, Quaternion.identity);
 			var assetLength = new Vector3(runningLinePrefabConfig.PrefabLength, 0);
 			var spawnedAssetPointInSpace =
 				new AssetPointInSpace(position, assetLength);
