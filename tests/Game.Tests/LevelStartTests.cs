@@ -78,6 +78,10 @@ namespace Game.Tests
             gems.CollectablePrefabs = new[] { Block("Gem", CollectableTag, 1, 1, true) };
             gems.MaxSpawnPerLevel = 5;
             gems.PercentageChanceOfSpawning = 0;
+            var unlocks = EngineHost.AddResource(Folder + "Collectables/Unlocks", EngineHost.Prefab("Unlocks")).AddComponent<LevelCollectable>();
+            unlocks.CollectablePrefabs = new[] { Block("Spotlight", CollectableTag, 1, 1, true) };
+            unlocks.CollectableType = CollectableTypeEnum.LevelUnlockable;
+            unlocks.MaxSpawnPerLevel = 1;
             Load();
             Frames(1);
 

@@ -84,6 +84,11 @@ namespace Levels.Collectables
                 returnPrefab = CollectablePrefabs[Random.Range(0, CollectablePrefabs.Length)];
             }
             
+            if (returnPrefab == null)
+            {
+                return null;
+            }
+
             var tempLevelCollectableLite = returnPrefab.GetComponent<LevelCollectableLite>();
 
             if (tempLevelCollectableLite == null)
