@@ -318,5 +318,17 @@ namespace Game.Tests
                 Assert.Equal(shown, level.Hud.gameObject.activeSelf);
             }
         }
+
+        [Fact]
+        public void ARocketRebornWhereItStuckRunsOn()
+        {
+            StartGame();
+            var level = Load(c => { c.OveridePlayerSpeed = true; c.PlayerSpeedOverride = 0; });
+            GameObject.FindWithTag(LevelConfiguration).GetComponent<LevelSpawning>().LevelDistance = 20;
+            Frames(155);
+            level.Ux.Reload();
+            Frames(1);
+            Assert.Equal(Running, Motion);
+        }
     }
 }

@@ -155,6 +155,10 @@ namespace Motion.Player_Motion
 
             Camera.main.transform.position = gameObject.transform.position + new Vector3(4f, 2f, -10);
 
+            //* Restart the stuck check from the rebirth position
+            _timer = 0f;
+            _lastXPosition = gameObject.transform.position.x;
+
             _motionState.UpdateMotionState(BoomBotRunningStateEnum.Running);
             gameObject.SetActive(true);
 
