@@ -460,6 +460,25 @@ namespace Game.Tests
             Assert.Empty(Worn(m.OutfitPlayer));
         }
 
+        [Fact]
+        public void TakingOffAnAccessoryThatHidABodyPartShowsItAgainAndPuttingItOnSounds()
+        {
+            var cap = Standalone("Cap");
+            cap.DisableBody = true;
+            StartGame().UnlockedStandaloneAccessories.Add("Cap");
+            AllAccessories.Instance.Reset();
+            var m = Outfits();
+            m.OutfitPlayer.GetComponent<Levels.Characters.OutfitLoader>().EquippingSound = new AudioClip("Click", 1);
+            var body = m.OutfitPlayer.GetComponent<RocketDefaultParts>().BodyParts[0];
+            Press(Button(m.gameObject, "Cap"));
+            Frames(1);
+            Assert.False(body.activeSelf);
+            Assert.True(m.OutfitPlayer.GetComponent<AudioSource>().isPlaying);
+            Press(Button(m.gameObject, "Cap"));
+            Frames(1);
+            Assert.True(body.activeSelf);
+        }
+
         // ---------- job 26: advert rewards ----------
 
         [Fact]

@@ -228,7 +228,11 @@ namespace Levels.Characters
             var baseAccessory = accessory.gameObject;
             var isRemovalAction = RemoveExistingAccessory(baseAccessory, accessoryLocation, revertToDefault);
 
-            var audioSource = new AudioSource();
+            var audioSource = GetComponent<AudioSource>();
+            if (audioSource == null)
+            {
+                audioSource = gameObject.AddComponent<AudioSource>();
+            }
 
             if (isRemovalAction && UnequippingSound != null)
             {
@@ -459,7 +463,7 @@ namespace Levels.Characters
             }
             else
             {
-                ToggleDefaultBodyPartys(disableBodyPart, !removeAction, false, 2);
+                ToggleDefaultBodyPartys(disableBodyPart, removeAction, false, 2);
             }
         }
 
