@@ -113,9 +113,9 @@ namespace Game.Tests
             var text = Create<GrowAndShrinkTextAnimation>(t => t.gameObject.AddComponent<Text>().text = "Tap");
             var pulsed = new GameObject("Value").transform;
 
-            Assert.Equal((-1.04f, 1.04f), Sweep(60, () => (float)Math.Round(rocker.transform.position.x, 2)));
-            // A rocker whose minimum is its start turns back at every step, as the code says: it trembles in place.
-            Assert.Equal((-0.04f, 0f), Sweep(10, () => (float)Math.Round(trembler.transform.position.x, 2)));
+            Assert.Equal((-1f, 1f), Sweep(60, () => (float)Math.Round(rocker.transform.position.x, 2)));
+            // A rocker whose minimum is its start rocks within its range.
+            Assert.Equal((0f, 1f), Sweep(60, () => (float)Math.Round(trembler.transform.position.x, 2)));
             Assert.Equal((-20f, 20f), Sweep(60, () => (float)Math.Round(Signed(tilter.transform.rotation.eulerAngles.z), 2)));
             Assert.Equal((-30f, 10f), Sweep(60, () => (float)Math.Round(Signed(wing.transform.rotation.eulerAngles.y), 2)));
             // The counter takes the old step and the wing the reversed one: it swings from a step past -9 to a step short of 9.

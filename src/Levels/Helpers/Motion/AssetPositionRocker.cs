@@ -48,6 +48,7 @@ namespace Levels.Helpers.Motion
                 }
 
                 xMove = XMoveForwardFirst ? _xMoveSpeed : -1 * _xMoveSpeed;
+                xMove = Mathf.Clamp(_xPositionMoved + xMove, XPositionMinAndMax.Minimum, XPositionMinAndMax.Maximum) - _xPositionMoved;
 
                 _xPositionMoved += xMove;
             }
@@ -62,6 +63,7 @@ namespace Levels.Helpers.Motion
                 }
 
                 yMove = YMoveForwardFirst ? _yMoveSpeed : -1 * _yMoveSpeed;
+                yMove = Mathf.Clamp(_yPositionMoved + yMove, YPositionMinAndMax.Minimum, YPositionMinAndMax.Maximum) - _yPositionMoved;
 
                 _yPositionMoved += yMove;
             }
@@ -76,6 +78,7 @@ namespace Levels.Helpers.Motion
                 }
 
                 zMove = ZMoveForwardFirst ? _zMoveSpeed : -1 * _zMoveSpeed;
+                zMove = Mathf.Clamp(_zPositionMoved + zMove, ZPositionMinAndMax.Minimum, ZPositionMinAndMax.Maximum) - _zPositionMoved;
 
                 _zPositionMoved += zMove;
             }
