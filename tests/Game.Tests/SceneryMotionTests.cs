@@ -137,5 +137,15 @@ namespace Game.Tests
             Frames(1);
             Assert.Equal(Vector3.one, pulsed.localScale);
         }
+
+        [Fact]
+        public void AWingTurnsByEachFramesTime()
+        {
+            var wing = Create<WingRocker>(w => { w.RotateYActive = true; w.YAngleMinAndMax = Range(-30, 30); w.YRotationSpeed = 100; });
+            Frames(1);
+            Time.timeScale = 0.5f;
+            Frames(1);
+            Near(3, wing.transform.rotation.eulerAngles.y);
+        }
     }
 }

@@ -21,7 +21,6 @@ namespace Levels.Helpers.Motion
 
         private void Start()
         {
-            _rotateY = YRotationSpeed / (1 / Time.deltaTime);
             _multiplier = YRotateForwardFirst ? 1 : -1;
 
             _rotatingForward = YRotateForwardFirst;
@@ -33,6 +32,7 @@ namespace Levels.Helpers.Motion
 
             if (RotateYActive)
             {
+                _rotateY = YRotationSpeed / (1 / Time.deltaTime);
                 yDegrees = _multiplier * _rotateY;
                 if (_rotatingForward && _currentYDegreesRotated + yDegrees >= YAngleMinAndMax.Maximum)
                 {
