@@ -89,6 +89,7 @@ namespace Game.Tests
             string[] Laid() => spawner.transform.Cast<Transform>().Select(t => t.gameObject.name.Replace("(Clone)", "") + t.position.x).ToArray();
             Frames(1);
             Assert.Equal(new[] { "Divider0", "A5", "Divider10", "B15", "Divider20", "A25", "Divider30", "B35" }, Laid());
+            Assert.All(spawner.transform.Cast<Transform>(), t => Assert.Equal(Quaternion.identity, t.rotation));
 
             player.transform.position = camera.transform.position = new Vector3(100, 0, 0);
             Frames(251);

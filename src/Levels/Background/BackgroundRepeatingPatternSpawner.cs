@@ -42,8 +42,8 @@ namespace Levels.Background
             
             while (_nextSpawnPoint <= _playerGO.transform.position.x + DistanceToPreSpawn)
             {
-                _spawnedGOs.Add(Instantiate(DividerGO, new Vector3(_nextSpawnPoint.Value, gameObject.transform.position.y, gameObject.transform.position.z), new Quaternion(0,0,0,0), gameObject.transform));
-                _spawnedGOs.Add(Instantiate(GetNextPattern(), new Vector3(_nextSpawnPoint.Value + DistanceBetweenDividers/2, gameObject.transform.position.y, gameObject.transform.position.z), new Quaternion(0,0,0,0), gameObject.transform));
+                _spawnedGOs.Add(Instantiate(DividerGO, new Vector3(_nextSpawnPoint.Value, gameObject.transform.position.y, gameObject.transform.position.z), Quaternion.identity, gameObject.transform));
+                _spawnedGOs.Add(Instantiate(GetNextPattern(), new Vector3(_nextSpawnPoint.Value + DistanceBetweenDividers/2, gameObject.transform.position.y, gameObject.transform.position.z), Quaternion.identity, gameObject.transform));
                 _nextSpawnPoint += DistanceBetweenDividers;
             }
 
