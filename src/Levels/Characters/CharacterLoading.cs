@@ -51,8 +51,9 @@ namespace Levels.Characters
             }
             
             //Player Camera
-            Instantiate(Resources.LoadAll<GameObject>(ResourceLocationHelper.GetCameraAssetLocation(GlobalControl.Instance.CurrentGameLevel))[0]);
-            Camera.main.transform.parent = _player.transform.parent.transform;
+            var playerCamera = Instantiate(Resources.LoadAll<GameObject>(ResourceLocationHelper.GetCameraAssetLocation(GlobalControl.Instance.CurrentGameLevel))[0]);
+            // the scene's camera is destroyed only at the end of the frame, so Camera.main may still answer it
+            playerCamera.GetComponentInChildren<Camera>().transform.parent = _player.transform.parent.transform;
         }
     }
 }
