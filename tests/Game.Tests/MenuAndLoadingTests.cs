@@ -409,7 +409,7 @@ namespace Game.Tests
             Assert.Equal(Menu, EngineHost.ActiveScene);
             loader.PlayTutorial();
             Assert.True(loader.LoadingScreen.activeSelf);
-            Frames(1);
+            Frames(2);
             Assert.Equal("Tutorial", EngineHost.ActiveScene);
             Assert.Contains("Analytics Tutorial {TutorialOption=True}", EngineHost.Log);
 

@@ -58,6 +58,8 @@ namespace Levels.Helpers.Loading
             AnalyticsEvent.Custom(eventName, valuePairs);
             
             LoadingScreen.SetActive(true);
+            // the preloaded level holds later loads behind it until it may activate
+            _operation.allowSceneActivation = true;
             SceneManager.LoadScene("Tutorial");
         }
 
