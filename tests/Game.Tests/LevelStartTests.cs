@@ -188,5 +188,18 @@ namespace Game.Tests
             level.Ux.Reload();
             Assert.Equal(BoomBotRunningStateEnum.Running, Motion);
         }
+
+        [Fact]
+        public void TheSpawnHeightComesFromTheGroundBlockNearestTheSpawnPoint()
+        {
+            var group = new GameObject("Group");
+            foreach (var (x, y) in new[] { (0f, 5f), (20f, 1f) })
+            {
+                var block = Obj("Block", group, GroundStr);
+                block.transform.position = new Vector3(x, y, 0);
+                block.AddComponent<MeshRenderer>().size = Vector3.one;
+            }
+            Assert.Equal(2.5f, Levels.Helpers.SpawningHelper.GetSpawnHeightAtPosition(group, 30));
+        }
     }
 }

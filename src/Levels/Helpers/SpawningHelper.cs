@@ -65,7 +65,7 @@ namespace Levels.Helpers
                 if (collider != null)
                 {
                     //Get end of collider on the x axis
-                    var xPoint = collider.bounds.ClosestPoint(new Vector3(spawnPosition, 0, 0)).x - spawnPosition;
+                    var xPoint = Math.Abs(collider.bounds.ClosestPoint(new Vector3(spawnPosition, 0, 0)).x - spawnPosition);
 
                     if (closestX != null && xPoint >= closestX) //Is there a y axis I wouldnt have encountered? if not skip and move onto next point
                     {
