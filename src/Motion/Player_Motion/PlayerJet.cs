@@ -104,6 +104,10 @@ namespace Motion.Player_Motion
             GUI.BeginGroup(new Rect(Pos.x, Pos.y, Size.x, Size.y));
             GUI.Box(new Rect(1, 0, Size.x * JetPackFuel / MaxJetPackFuel, Size.y), GUIContent.none, redStyle);
             GUI.EndGroup();
+
+            // the textures are made for this call alone
+            Destroy(MyTexture2D);
+            Destroy(MyTexture2D2);
         }
     }
 }
