@@ -19,7 +19,7 @@ namespace Levels.Collectables
         public InGameCollectableHolder(LevelCollectable levelCollectable, float playerStartingXPosition, float
                 levelLength, float startingPlatformLength)
         {
-            _collectableEnabled = true;
+            _collectableEnabled = levelCollectable.MaxSpawnPerLevel > 0;
             _levelCollectable = levelCollectable;
             CalculatedSpawnPoints(levelLength, startingPlatformLength);
             _rand = new System.Random(DateTime.Now.Millisecond);
@@ -36,7 +36,7 @@ namespace Levels.Collectables
             var interval = _levelCollectable.SpawnInterval;
 
             var startingSpawnPoint = startingPlatformLength < 20f ? 20f : startingPlatformLength;
-            if (_levelCollectable.MinSpawnIntervalDistance > startingPlatformLength)
+            if (_levelCollectable.MinSpawnIntervalDistance > startingSpawnPoint)
             {
                 startingSpawnPoint = _levelCollectable.MinSpawnIntervalDistance;
             }

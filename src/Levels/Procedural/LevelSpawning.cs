@@ -231,7 +231,8 @@ namespace Levels.Procedural {
 			if (_nextSpawnPoint < 200) return TerrainPositionHolder[TerrainPositionEnum.M100To200];
 			if (_nextSpawnPoint < 300) return TerrainPositionHolder[TerrainPositionEnum.M200To300];
 			if (_nextSpawnPoint < 400) return TerrainPositionHolder[TerrainPositionEnum.M300To400];
-			return TerrainPositionHolder[TerrainPositionEnum.M400To500];
+			if (_nextSpawnPoint < 500) return TerrainPositionHolder[TerrainPositionEnum.M400To500];
+			return TerrainPositionHolder[TerrainPositionEnum.M500To600];
 		}
 
 		private void RocketLetterSpawning() {
