@@ -126,9 +126,9 @@ namespace Game.Tests
 
             // Paused, the frame-timed animations stand still.
             Time.timeScale = 0;
-            var held = (flap.transform.rotation, wheel.transform.rotation, image.transform.localScale);
+            var held = (wing.transform.rotation, flap.transform.rotation, wheel.transform.rotation, image.transform.localScale);
             Frames(5);
-            Assert.Equal(held, (flap.transform.rotation, wheel.transform.rotation, image.transform.localScale));
+            Assert.Equal(held, (wing.transform.rotation, flap.transform.rotation, wheel.transform.rotation, image.transform.localScale));
             Time.timeScale = 1;
 
             PulseAnimation.DoPulse(pulsed.gameObject);
@@ -136,16 +136,6 @@ namespace Game.Tests
             Assert.True(low < 1 && high > 1.02f && high <= 1.05f, $"{low} {high}");
             Frames(1);
             Assert.Equal(Vector3.one, pulsed.localScale);
-        }
-
-        [Fact]
-        public void AWingTurnsByEachFramesTime()
-        {
-            var wing = Create<WingRocker>(w => { w.RotateYActive = true; w.YAngleMinAndMax = Range(-30, 30); w.YRotationSpeed = 100; });
-            Frames(1);
-            Time.timeScale = 0.5f;
-            Frames(1);
-            Near(3, wing.transform.rotation.eulerAngles.y);
         }
     }
 }
