@@ -32,8 +32,15 @@ namespace Game.Tests
     }
 
     /// <summary>Jobs 24-26: store and purchases, outfits, advert rewards.</summary>
-    public class StoreAndOutfitsTests : EngineTest
+    public class StoreAndOutfitsTests : EngineTest, IDisposable
     {
+        /// <summary>The catalogue outlives the engine's reset: drop it, with the screens listening to it.</summary>
+        void IDisposable.Dispose()
+        {
+            typeof(AllAccessories).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Dispose();
+        }
+
         private const OutfitTypeEnum Head = OutfitTypeEnum.Head, Body = OutfitTypeEnum.Body,
             Arms = OutfitTypeEnum.Arms, Shoes = OutfitTypeEnum.Shoes;
 
@@ -403,6 +410,9 @@ namespace Game.Tests
             Assert.Equal(1f, knight.CostumeIcon.color.a);
             Assert.True(knight.Equipped);
             Assert.Equal(Dress("Knight"), Worn(m.OutfitPlayer));
+            EngineHost.Click(knight.ButtonComponent);
+            Frames(1);
+            Assert.Empty(Worn(m.OutfitPlayer));
 
             Unlock(Config("Wizard", Head));
             Assert.Equal("Wizard", BundleButtons(m.CostumePanel)[0].Item.Name);
@@ -455,9 +465,22 @@ namespace Game.Tests
             Assert.False(m.PromotionPanel.activeSelf || m.PromotionButton.activeSelf || promotion.enabled);
             Assert.Equal(new[] { 1f, 1f, 1f }, BundleButtons(m.CostumePanel).Select(b => b.CostumeIcon.color.a));
             Assert.True(Button(m.AllAccessoriesPanel, "Cap").Unlocked);
-            // Seen and left alone: the rebuild re-runs each cached OutfitLoader's SetupEquippedOutfit,
-            // which takes what the rockets already wear as a second click and so takes it off.
-            Assert.Empty(Worn(m.OutfitPlayer));
+            Assert.Equal(Dress("Pirate"), Worn(m.OutfitPlayer));
+            Assert.Equal(4, control.EquippedAccessories.Count);
+            Unlock(Config("Knight", Head, true));
+            Frames(1);
+            Assert.Contains("KnightHat", Worn(m.OutfitPlayer));
+        }
+
+        [Fact]
+        public void OutfitScreenOpenedAfterBuyingAllCostumesEquipsAWholeBundle()
+        {
+            Bundle("Ghost", BundleTypeEnum.Normal);
+            StartGame().UnlockAllAccessories();
+            var ghost = BundleButtons(Outfits().CostumePanel)[0];
+            EngineHost.Click(ghost.ButtonComponent);
+            Frames(1);
+            Assert.True(ghost.Equipped);
         }
 
         [Fact]
@@ -484,7 +507,9 @@ namespace Game.Tests
         [Fact]
         public void RewardsScreenUnlocksAnAdvertBundleByAdvertAndDressesTheRockets()
         {
-            Bundle("Robot", BundleTypeEnum.Advert);
+            var hat = Bundle("Robot", BundleTypeEnum.Advert).HeadAccessory;
+            hat.AddComponent<RankUnlock>().RankToUnlock = 2;
+            hat.AddComponent<AccessoryUnlockConfig>();
             Bundle("Knight", BundleTypeEnum.Tokens);
             Standalone("Cap");
             var control = StartGame();
@@ -508,6 +533,7 @@ namespace Game.Tests
             Frames(1);
             Assert.False(m.SuccessPanel.activeSelf);
             Assert.All(new[] { m.OutfitPlayer, m.PortalPlayer, m.CharacterPlayer }, r => Assert.Equal(Dress("Robot"), Worn(r)));
+            Assert.Single(AllAccessories.Instance.RankBonusAccessories[2]);
 
             EngineHost.Reset();
             control = StartGame();

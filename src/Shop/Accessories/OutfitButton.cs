@@ -127,9 +127,9 @@ namespace Shop.Accessories
                 SetUnlocked(twin.Unlocked || twin._unlockedOverride);
                 
                 SetAccessoryAppliedBefore(twin._accessoryAppliedBefore);
-                if (_changeBackgroundColor)
+                if (twin._changeBackgroundColor)
                 {
-                    SetBackgroundColour(true,BackgroundImage.color);   
+                    SetBackgroundColour(true,twin.BackgroundImage.color);   
                 }
                 Name = twin._item._name;
             }
@@ -139,7 +139,10 @@ namespace Shop.Accessories
         {
             _item.Unlocked = true;
             SetUnlocked(true);
-            _twin.SetUnlocked(true);
+            if (_twin != null)
+            {
+                _twin.SetUnlocked(true);
+            }
             if (equipped)
             {
                 HandleClick();

@@ -117,15 +117,28 @@ namespace Shop.Accessories
              
             PopulateOutfit();
 
+            //A rebuild keeps the loaders, which already wear the equipped outfit: applying it again would take it off
+            var rebuild = _outfitLoaderForCustomRocket != null;
             _outfitLoaderForCustomRocket = OutfitLoader.CreateComponent(OutfitPlayer, OutfitPlayer);
-            _outfitLoaderForCustomRocket.SetupEquippedOutfit();
+            if (!rebuild)
+            {
+                _outfitLoaderForCustomRocket.SetupEquippedOutfit();
+            }
             _outfitLoaderForPortalRocket = OutfitLoader.CreateComponent(PortalPlayer, PortalPlayer);
-            _outfitLoaderForPortalRocket.SetupEquippedOutfit();
+            if (!rebuild)
+            {
+                _outfitLoaderForPortalRocket.SetupEquippedOutfit();
+            }
             _outfitLoaderForUnlockRocket = OutfitLoader.CreateComponent(UnlockPlayer, UnlockPlayer);
-            _outfitLoaderForUnlockRocket.SetupEquippedOutfit();
+            if (!rebuild)
+            {
+                _outfitLoaderForUnlockRocket.SetupEquippedOutfit();
+            }
 
             AllAccessoriesParentPanel.SetActive(false);
 
+            AllAccessories.Instance.UnlockedBundleEvent -= InstanceOnUnlockedBundleEvent;
+            AllAccessories.Instance.UnlockedAccessoryEvent -= InstanceOnUnlockedAccessoryEvent;
             AllAccessories.Instance.UnlockedBundleEvent += InstanceOnUnlockedBundleEvent;
             AllAccessories.Instance.UnlockedAccessoryEvent += InstanceOnUnlockedAccessoryEvent;
             
@@ -394,6 +407,10 @@ namespace Shop.Accessories
             {
                 AllButtonNotification.SetActive(true);
                 AllButtonNotificationText.text = _unseenBundleButtons.ToString();
+            }
+            else
+            {
+                AllButtonNotification.SetActive(false);
             }
      
             

@@ -77,6 +77,7 @@ namespace Shop.Accessories.Base
             }
             UnlockedStandaloneAccessories.Add(accessory);
             LockedStandaloneAccessories.Remove(accessory);
+            accessory.Unlocked = true;
 
             e.Accessory = accessory;
             e.Accessory.Equipped = e.Equipped;
@@ -184,7 +185,10 @@ namespace Shop.Accessories.Base
 
             if (bundle.BundleType == Enums.BundleTypeEnum.Normal || (_unlockOverride || unlockedBundle != null || isDLC))
             {
-                BundlesList.Add(bundle);
+                if (!BundlesList.Contains(bundle))
+                {
+                    BundlesList.Add(bundle);
+                }
             }  
             else if(bundle.BundleType == Enums.BundleTypeEnum.Advert)
             {
@@ -199,6 +203,10 @@ namespace Shop.Accessories.Base
                     {
                         TokenBundles.Add(bundle);
                     }
+                }
+                else
+                {
+                    TokenBundles.Remove(bundle);
                 }
             }
 
@@ -224,7 +232,10 @@ namespace Shop.Accessories.Base
             {
                 if (DailyBonusAccessories.ContainsKey(dailyPrizeConfig.Day))
                 {
-                    DailyBonusAccessories[dailyPrizeConfig.Day].Add(accConfig);
+                    if (!DailyBonusAccessories[dailyPrizeConfig.Day].Contains(accConfig))
+                    {
+                        DailyBonusAccessories[dailyPrizeConfig.Day].Add(accConfig);
+                    }
                 }
                 else
                 {
@@ -274,7 +285,10 @@ namespace Shop.Accessories.Base
 
             accessory.Unlocked = unlocked;
             accessory.Equipped = equipped;
-            OutfitAccessories.Add(accessory);
+            if (!OutfitAccessories.Contains(accessory))
+            {
+                OutfitAccessories.Add(accessory);
+            }
 
             if (standaloneAccessory)
             {
@@ -300,7 +314,10 @@ namespace Shop.Accessories.Base
             {
                 if (RankBonusAccessories.ContainsKey(rankUnlock.RankToUnlock))
                 {
-                    RankBonusAccessories[rankUnlock.RankToUnlock].Add(unlockConfig);
+                    if (!RankBonusAccessories[rankUnlock.RankToUnlock].Contains(unlockConfig))
+                    {
+                        RankBonusAccessories[rankUnlock.RankToUnlock].Add(unlockConfig);
+                    }
                 }
                 else
                 {
@@ -313,7 +330,10 @@ namespace Shop.Accessories.Base
             {
                 if (DailyBonusAccessories.ContainsKey(dailyBonusUnlock.Day))
                 {
-                    DailyBonusAccessories[dailyBonusUnlock.Day].Add(unlockConfig);
+                    if (!DailyBonusAccessories[dailyBonusUnlock.Day].Contains(unlockConfig))
+                    {
+                        DailyBonusAccessories[dailyBonusUnlock.Day].Add(unlockConfig);
+                    }
                 }
                 else
                 {
@@ -332,7 +352,10 @@ namespace Shop.Accessories.Base
             {
                 if (RankBonusAccessories.ContainsKey(rankUnlock.RankToUnlock))
                 {
-                    RankBonusAccessories[rankUnlock.RankToUnlock].Add(unlockConfig);
+                    if (!RankBonusAccessories[rankUnlock.RankToUnlock].Contains(unlockConfig))
+                    {
+                        RankBonusAccessories[rankUnlock.RankToUnlock].Add(unlockConfig);
+                    }
                 }
                 else
                 {
@@ -343,7 +366,12 @@ namespace Shop.Accessories.Base
 
         public void Reset()
         {
+            GlobalControl.Instance.UnlockedBundleEvent -= InstanceOnUnlockedBundleEvent;
+            GlobalControl.Instance.UnlockedAccessoryEvent -= InstanceOnUnlockedAccessoryEvent;
             _instance = new AllAccessories();
+            //Screens that follow unlocks keep following the rebuilt catalogue
+            _instance.UnlockedBundleEvent = UnlockedBundleEvent;
+            _instance.UnlockedAccessoryEvent = UnlockedAccessoryEvent;
         }
 
     }

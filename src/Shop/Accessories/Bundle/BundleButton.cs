@@ -28,10 +28,8 @@ namespace Shop.Accessories.Bundle
 
         private void Start()
         {
-            if (Unlocked)
-            {
-                ButtonComponent.onClick.AddListener(HandleClick);
-            }
+            //HandleClick ignores the click while the bundle is locked, so a bundle unlocked later responds
+            ButtonComponent.onClick.AddListener(HandleClick);
         }
 
         public void Setup(AccessoryBundle currentItem, BundleButtonStrip bundleButtonStrip, bool unlockOverride, IAccessoryControlManager rewardsManager = null)

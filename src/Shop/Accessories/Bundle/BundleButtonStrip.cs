@@ -38,7 +38,7 @@ namespace Shop.Accessories.Bundle
             {
                 OutfitButton accessoryButton = Instantiate(AccessoryButtonPrefab, transform).GetComponent<OutfitButton>();
                 Accessory headAc = bundle.HeadAccessory.GetComponent<Accessory>();
-                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Head, headAc.Unlocked);
+                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Head, headAc.Unlocked || unlockOverride);
                 headAc.EquipedItemEvent += AccessoryEquippedItemEvent;
                 headAc.UnlockedItemEvent += AccessoryOnUnlockedItemEvent;
                 AddEquippedItem(Enums.OutfitTypeEnum.Head, headAc.Equipped);
@@ -55,7 +55,7 @@ namespace Shop.Accessories.Bundle
             {
                 OutfitButton accessoryButton = Instantiate(AccessoryButtonPrefab, transform).GetComponent<OutfitButton>();
                 Accessory bodyAc = bundle.BodyAccessory.GetComponent<Accessory>();
-                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Body, bodyAc.Unlocked);
+                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Body, bodyAc.Unlocked || unlockOverride);
                 bodyAc.EquipedItemEvent += AccessoryEquippedItemEvent;
                 bodyAc.UnlockedItemEvent += AccessoryOnUnlockedItemEvent;
                 AddEquippedItem(Enums.OutfitTypeEnum.Body, bodyAc.Equipped);
@@ -72,7 +72,7 @@ namespace Shop.Accessories.Bundle
             {
                 OutfitButton accessoryButton = Instantiate(AccessoryButtonPrefab, transform).GetComponent<OutfitButton>();
                 Accessory armAc = bundle.ArmsAccessory.GetComponent<Accessory>();
-                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Arms, armAc.Unlocked);
+                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Arms, armAc.Unlocked || unlockOverride);
                 armAc.EquipedItemEvent += AccessoryEquippedItemEvent;
                 armAc.UnlockedItemEvent += AccessoryOnUnlockedItemEvent;
                 AddEquippedItem(Enums.OutfitTypeEnum.Arms, armAc.Equipped);
@@ -89,7 +89,7 @@ namespace Shop.Accessories.Bundle
             {
                 OutfitButton accessoryButton = Instantiate(AccessoryButtonPrefab, transform).GetComponent<OutfitButton>();
                 Accessory legAc = bundle.LegsAccessory.GetComponent<Accessory>();
-                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Shoes, legAc.Unlocked);
+                _bundleAssetsUnlocked.Add(Enums.OutfitTypeEnum.Shoes, legAc.Unlocked || unlockOverride);
                 legAc.EquipedItemEvent += AccessoryEquippedItemEvent;
                 legAc.UnlockedItemEvent += AccessoryOnUnlockedItemEvent;
                 AddEquippedItem(Enums.OutfitTypeEnum.Shoes, legAc.Equipped);
