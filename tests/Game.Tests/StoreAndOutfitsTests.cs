@@ -534,6 +534,8 @@ namespace Game.Tests
             Assert.False(m.SuccessPanel.activeSelf);
             Assert.All(new[] { m.OutfitPlayer, m.PortalPlayer, m.CharacterPlayer }, r => Assert.Equal(Dress("Robot"), Worn(r)));
             Assert.Single(AllAccessories.Instance.RankBonusAccessories[2]);
+            m.AdvertUnlockClick();
+            Assert.False(m.SuccessPanel.activeSelf);
 
             EngineHost.Reset();
             control = StartGame();
@@ -576,6 +578,7 @@ namespace Game.Tests
 
             Press(Button(m.TokenRewardAccPanel, "Cap"));
             Assert.True(m.TokenUnlockPanel.activeSelf && !m.AdvertUnlockPanel.activeSelf);
+            Assert.DoesNotContain(AllAccessories.Instance.OutfitAccessories, a => a.Equipped);
             m.TokenUnlock(350);
             Assert.True(m.TokenErrorPanel.activeSelf);
             Assert.Equal("Buy the missing 250 tokens.", m.TokenShortText.text);
@@ -595,6 +598,8 @@ namespace Game.Tests
             m.CloseSuccessPanel();
             Assert.Contains("Cap", control.UnlockedStandaloneAccessories);
             Assert.Empty(control.EquippedAccessories);
+            m.TokenUnlock(100);
+            Assert.Equal(249, control.TokenBalance);
 
             control.FusionCellBalance = 8;
             Press(Button(m.TokenRewardAccPanel, "KnightHat"));

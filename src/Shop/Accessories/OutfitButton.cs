@@ -58,7 +58,8 @@ namespace Shop.Accessories
         public void SetEquipped(bool equipped, bool twinCall = false)
         {
             Equipped = equipped;
-            if (_item != null)
+            //On the rewards screen equipped only marks the locked item picked for a preview
+            if (_item != null && !_rewardsButton)
             {
                 _item.Equipped = equipped;
             }

@@ -79,6 +79,12 @@ namespace Shop.Accessories.Adverts
             GlobalControl.Instance.TokensBalanceUpdated += PlayerDataOnTokensBalanceUpdated;
         }
 
+        private void OnDestroy()
+        {
+            GlobalControl.Instance.FusionCellBalanceUpdated -= PlayerDataOnFusionCellBalanceUpdated;
+            GlobalControl.Instance.TokensBalanceUpdated -= PlayerDataOnTokensBalanceUpdated;
+        }
+
         private void PlayerDataOnTokensBalanceUpdated(object sender, EventArgs eventArgs)
         {
             if (!TokensBalanceText.IsDestroyed())
@@ -176,7 +182,7 @@ namespace Shop.Accessories.Adverts
                 {
                     var accessoryButton = Instantiate(AccessoryButtonPrefab, TokenRewardAccPanel.transform);
                     var outfitButton = accessoryButton.GetComponent<OutfitButton>();
-                    outfitButton.Setup(standaloneAccessory, this, HasSeenAccessoryBefore(standaloneAccessory.Name), true, true,false);
+                    outfitButton.Setup(standaloneAccessory, this, HasSeenAccessoryBefore(standaloneAccessory.Name), true, true,true);
                 }
             }
         }
@@ -222,6 +228,7 @@ namespace Shop.Accessories.Adverts
                 UnlockedIcon.sprite = tempBundle.BundleImage;
                 _unlockedBundle = tempBundle;
                 equippedButton.gameObject.SetActive(false);
+                equippedButton.SetEquipped(false);
                 UnlockedIcon.sprite = tempBundle.BundleImage;
                 SuccessPanel.SetActive(true);
                 _standaloneAccUnlocked = false;
@@ -302,6 +309,10 @@ namespace Shop.Accessories.Adverts
 
         public void FusionCellUnlockAdvert(int numberOfFusionCellsForUnlock)
         {
+            if (FindSelectedBundle() == null)
+            {
+                return;
+            }
             var newFusionCellBalance = GlobalControl.Instance.FusionCellBalance - numberOfFusionCellsForUnlock;
             if (newFusionCellBalance >= 0)
             {
@@ -318,6 +329,10 @@ namespace Shop.Accessories.Adverts
         
         public void FusionCellUnlockToken(int numberOfFusionCellsForUnlock)
         {
+            if (FindSelectedOutfitBundle() == null)
+            {
+                return;
+            }
             var newFusionCellBalance = GlobalControl.Instance.FusionCellBalance - numberOfFusionCellsForUnlock;
             if (newFusionCellBalance >= 0)
             {
@@ -357,6 +372,7 @@ namespace Shop.Accessories.Adverts
 
                 _unlockedStandaloneAccessory = accessoryUnlockConfig;
                 equippedButton.gameObject.SetActive(false);
+                equippedButton.SetEquipped(false);
                 UnlockedIcon.sprite = accessory.Icon;
                 SuccessPanel.SetActive(true);
                 _unlockedAccessory = accessory;
@@ -397,6 +413,10 @@ namespace Shop.Accessories.Adverts
 
         public void TokenUnlock(int numberOfTokens)
         {
+            if (FindSelectedOutfitBundle() == null)
+            {
+                return;
+            }
             _numberOfTokensToBuy = numberOfTokens;
             var newTokenBalance = GlobalControl.Instance.TokenBalance - numberOfTokens;
             if (newTokenBalance >= 0)
