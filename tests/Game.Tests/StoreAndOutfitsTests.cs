@@ -34,10 +34,11 @@ namespace Game.Tests
     /// <summary>Jobs 24-26: store and purchases, outfits, advert rewards.</summary>
     public class StoreAndOutfitsTests : EngineTest, IDisposable
     {
-        /// <summary>The catalogue outlives the engine's reset: drop it, with the screens listening to it.</summary>
+        /// <summary>The catalogue outlives the engine's reset: leave the screens as a scene change does, so it drops them.</summary>
         void IDisposable.Dispose()
         {
-            typeof(AllAccessories).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            EngineHost.RegisterScene("End", () => { });
+            EngineHost.LoadScene("End");
             Dispose();
         }
 
