@@ -75,10 +75,10 @@ namespace Game.Managers
                             if (GameOverPanel != null)
                             {
                                 GameOverPanel.SetActive(true);
-                                GameOverActions p = GameOverPanel.GetComponent<GameOverActions>();
-                                if (p != null)
+                                GameOverActions gameOverActions = GameOverPanel.GetComponent<GameOverActions>();
+                                if (gameOverActions != null)
                                 {
-                                    p.SetupView();
+                                    gameOverActions.SetupView();
                                 }
                             }
 
