@@ -12,8 +12,8 @@ namespace Game.Helpers
             foreach (var go in gameObjectsWithCollectable)
             {
                 List<string> names = new List<string>();
-                var s = go.GetComponents<Component>();
-                foreach (var component in s)
+                var components = go.GetComponents<Component>();
+                foreach (var component in components)
                 {
                     if (!names.Contains(component.GetType().FullName))
                     {
