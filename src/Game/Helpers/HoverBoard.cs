@@ -6,8 +6,8 @@ namespace Game.Helpers
     {
         void OnEnable()
         {
-            var o = gameObject.transform.parent.transform.parent.transform.parent.transform.position;
-            gameObject.transform.parent.transform.parent.transform.parent.transform.position = new Vector3(o.x, o.y + 0.5f, o.z);
+            var position = gameObject.transform.parent.transform.parent.transform.parent.transform.position;
+            gameObject.transform.parent.transform.parent.transform.parent.transform.position = new Vector3(position.x, position.y + 0.5f, position.z);
         }
     }
 }
