@@ -41,8 +41,7 @@ namespace Game.Helpers
             System.Type T = System.Type.GetType("UnityEditor.GameView,UnityEditor");
             if (T == null) return new Vector2(Screen.width, Screen.height);
             MethodInfo GetSizeOfMainGameView = T.GetMethod("GetSizeOfMainGameView", (System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
-            System.Object Res = GetSizeOfMainGameView.Invoke(null, null);
-            return (Vector2)Res;
+            return (Vector2)GetSizeOfMainGameView.Invoke(null, null);
         }
     }
 }
