@@ -67,9 +67,9 @@ namespace Game.Managers
             {
                 //move the current level to position 0 so we don't replay the same level next time;
                 int index = _levelLoadingOrder.FindIndex(x => x.GameLevelType == currentLevelName);
-                GameLevel it = _levelLoadingOrder[index];
-                _levelLoadingOrder.Remove(it);
-                _levelLoadingOrder.Insert(0, it);
+                GameLevel currentLevel = _levelLoadingOrder[index];
+                _levelLoadingOrder.Remove(currentLevel);
+                _levelLoadingOrder.Insert(0, currentLevel);
             }
         }
 
