@@ -167,9 +167,9 @@ namespace Game.Managers
 				RankUpPanel.SetActive(true);
 				RankUnlockedManager rankUnlockedManager = RankUpPanel.GetComponent<RankUnlockedManager>();
 
-				int levelsGained = playerXp.LevelsGained.First();
-				rankUnlockedManager.SetupView(levelsGained);
-				playerXp.ProcessedXPLevelGains(levelsGained);
+				int levelGained = playerXp.LevelsGained.First();
+				rankUnlockedManager.SetupView(levelGained);
+				playerXp.ProcessedXPLevelGains(levelGained);
 			}
 			else
 			{
