@@ -16,20 +16,20 @@ namespace Music
 
         private void Start()
         {
-            var effectsVolume =
+            var musicVolume =
                 PlayerPrefs.GetFloat("MasterMusicVolume", 1f);
-            var musicVolume = PlayerPrefs.GetFloat("SFXMusicVolume", 1f);
+            var effectsVolume = PlayerPrefs.GetFloat("SFXMusicVolume", 1f);
 
             if (MusicVolume != null)
             {
                 MusicVolume.onValueChanged.AddListener(SetMusicListenerVolume);
-                MusicVolume.value = effectsVolume;
+                MusicVolume.value = musicVolume;
             }
 
             if (EffectsVolume != null)
             {
                 EffectsVolume.onValueChanged.AddListener(SetEffectsListenerVolume);
-                EffectsVolume.value = musicVolume;
+                EffectsVolume.value = effectsVolume;
             }
         }
 
