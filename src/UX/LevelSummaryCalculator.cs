@@ -21,7 +21,7 @@ namespace UX
         public GameObject CollectablesParent;
         public GameObject CollectableIconPrefab;
 
-        private float _i;
+        private float _elapsed;
 
         public void CalculateSummary()
         {
@@ -43,22 +43,22 @@ namespace UX
         private IEnumerator UpdateSummaryPanel(double distance, int tokensCollected, float score, float xp,
             int zoneNumber, int jumpNumber)
         {
-            _i = 0;
-            while (_i < AnimationTime)
+            _elapsed = 0;
+            while (_elapsed < AnimationTime)
             {
-                double updatedDistance = distance * (_i / AnimationTime);
-                int updatedTokensCollected = (int)Math.Floor(tokensCollected * (_i / AnimationTime));
-                float updatedScore = score * (_i / AnimationTime);
-                int updatedXP = (int)Math.Floor(xp * (_i / AnimationTime));
-                float updatedZone = zoneNumber * (_i / AnimationTime);
-                int updatedJumps = (int)Math.Floor(jumpNumber * (_i / AnimationTime));
+                double updatedDistance = distance * (_elapsed / AnimationTime);
+                int updatedTokensCollected = (int)Math.Floor(tokensCollected * (_elapsed / AnimationTime));
+                float updatedScore = score * (_elapsed / AnimationTime);
+                int updatedXP = (int)Math.Floor(xp * (_elapsed / AnimationTime));
+                float updatedZone = zoneNumber * (_elapsed / AnimationTime);
+                int updatedJumps = (int)Math.Floor(jumpNumber * (_elapsed / AnimationTime));
 
                 UpdateUI(updatedDistance, updatedTokensCollected, updatedScore, updatedXP, updatedZone, updatedJumps);
-                _i += Time.unscaledDeltaTime;
+                _elapsed += Time.unscaledDeltaTime;
                 yield return null;
             }
 
-            if (_i >= AnimationTime)
+            if (_elapsed >= AnimationTime)
             {
                 UpdateUI(distance, tokensCollected, score, xp, zoneNumber, jumpNumber, true);
             }
