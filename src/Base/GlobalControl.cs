@@ -354,12 +354,12 @@ namespace Base
             {
                 return false;
             }
-            var q = PlayerData.Consumables[consumableType] - quantity;
-            if (q < 0)
+            var remaining = PlayerData.Consumables[consumableType] - quantity;
+            if (remaining < 0)
             {
                 return false; 
             }
-            PlayerData.Consumables[consumableType] = q;
+            PlayerData.Consumables[consumableType] = remaining;
             SavePlayerData();
             return true;
         }
