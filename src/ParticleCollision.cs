@@ -13,8 +13,8 @@ public class ParticleCollision : MonoBehaviour
 
     private void OnParticleCollision(GameObject other)
     {
-        var collisionEvents = m_ParticleSystem.GetCollisionEvents(other, m_CollisionEvents);
-        for (var i = 0; i < collisionEvents; i++)
+        var collisionCount = m_ParticleSystem.GetCollisionEvents(other, m_CollisionEvents);
+        for (var i = 0; i < collisionCount; i++)
         {
             var fire = m_CollisionEvents[i].colliderComponent.GetComponent<ExtinguishableFire>();
             if (fire != null)
