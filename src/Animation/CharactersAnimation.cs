@@ -38,8 +38,7 @@ namespace Animation
 
         public void Update()
         {
-            var value = _motionState.GetMotionState;
-            switch (value)
+            switch (_motionState.GetMotionState)
             {
                 case BoomBotRunningStateEnum.Jumping:
 
