@@ -37,8 +37,8 @@ namespace SylaVio
             resolution = new Vector4(width, height, 0, 0);
 
             // Texture repeats across the canvas: with a 90-pixel-wide texture, 108 * 30 / 90 = 36.
-            float texSize = (float)(width * itemWidth) / itemTexture.width;
-            float itemsCount = (float)height;
+            float texSize = (width * itemWidth) / itemTexture.width;
+            float itemsCount = height;
             Vector4 itemsAmount = new Vector4(texSize, itemsCount, 0, 0);
          
             material.SetTexture ("_ItemTex", itemTexture);

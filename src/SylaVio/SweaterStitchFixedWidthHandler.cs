@@ -21,7 +21,7 @@ namespace SylaVio
 
             // Computed once, after base.Init has loaded the texture: a 300-pixel-wide texture
             // holds 300 / 30 = 10 items.
-            itemsCount = (float)textureLoader.texture.width / (float)itemWidth;
+            itemsCount = (float)textureLoader.texture.width / itemWidth;
         }
 
         public override string GetName()
@@ -41,14 +41,14 @@ namespace SylaVio
             float width = Mathf.Clamp(Mathf.RoundToInt(itemsCount * scale) * 2, 1, 2048);
             // Rows keep the stitch's aspect ratio on screen: a 60-pixel-high texture on a 1920 by
             // 1080 viewport gives 30 / 60 * 0.5625 * 20 = 5.625, rounded to 6.
-            float height = Mathf.Clamp(Mathf.RoundToInt((float)itemWidth / (float)itemTexture.height * screenRatio * width), 1, 2048);
+            float height = Mathf.Clamp(Mathf.RoundToInt((float)itemWidth / itemTexture.height * screenRatio * width), 1, 2048);
 
             resolution = new Vector4(width, height, 0, 0);
 
-            float texSize = (float)(width * itemWidth) / (2f * itemTexture.width);
+            float texSize = (width * itemWidth) / (2f * itemTexture.width);
             // Halves the doubled height, so the shader gets rows of stitches rather than canvas
             // pixels.
-            float rowsCount = (float)height / 2f;
+            float rowsCount = height / 2f;
             Vector4 itemsAmount = new Vector4(texSize, rowsCount, 0, 0);
 
             material.SetTexture ("_ItemTex", itemTexture);

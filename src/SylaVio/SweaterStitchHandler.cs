@@ -39,8 +39,8 @@ namespace SylaVio
 
             // Divides by twice the texture width to undo the doubling, so 144 * 30 / (2 * 90) = 24
             // repeats for a 90-pixel-wide texture.
-            float texSize = (float)(width * itemWidth) / (2f * itemTexture.width);
-            float itemsCount = (float)height / 2f;
+            float texSize = (width * itemWidth) / (2f * itemTexture.width);
+            float itemsCount = height / 2f;
             Vector4 itemsAmount = new Vector4(texSize, itemsCount, 0, 0);
 
             material.SetTexture ("_ItemTex", itemTexture);
