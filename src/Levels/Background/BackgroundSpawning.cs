@@ -72,7 +72,7 @@ namespace Levels.Background
 						backgroundSpawningRowConfiguration.StartingSpawnLineOffset.z + Random.Range(backgroundPrefabConfiguration.MinMaxZSpawnPoint.x, backgroundPrefabConfiguration.MinMaxZSpawnPoint.y));
 
 					// Instantiate the game object at that position; and set it as a child of the SpawnPoint
-					GameObject newGameObject = (GameObject) Object.Instantiate(assetToSpawn, positionToSpawn,assetToSpawn.transform.rotation, gameObject.transform);
+					GameObject newGameObject = Object.Instantiate(assetToSpawn, positionToSpawn,assetToSpawn.transform.rotation, gameObject.transform);
 
 					AssetPointInSpace assetPointInSpace = new AssetPointInSpace(positionToSpawn, Vector3.zero);
 					
@@ -139,7 +139,7 @@ namespace Levels.Background
 
 			//Pass through new pivot point incase it has changed
 
-			RemoveOldBackgroundAssets((float) pivotXPosition);
+			RemoveOldBackgroundAssets(pivotXPosition);
 		}
 
 		/// <summary>
