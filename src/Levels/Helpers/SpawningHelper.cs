@@ -53,7 +53,7 @@ namespace Levels.Helpers
                 objs.Add(terrain);
             }
 
-            var maxY = (float)0.0;
+            var maxY = 0f;
 
             //Get the height of the terrain block closest to the spawn position
             var colliders = objs.Select(x => x.GetComponent<Renderer>()).ToList();
