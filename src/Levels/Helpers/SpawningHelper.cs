@@ -56,16 +56,16 @@ namespace Levels.Helpers
             var maxY = 0f;
 
             //Get the height of the terrain block closest to the spawn position
-            var colliders = objs.Select(x => x.GetComponent<Renderer>()).ToList();
+            var renderers = objs.Select(x => x.GetComponent<Renderer>()).ToList();
 
             float? closestX = null;
 
-            foreach (var collider in colliders)
+            foreach (var renderer in renderers)
             {
-                if (collider != null)
+                if (renderer != null)
                 {
-                    //Get end of collider on the x axis
-                    var xPoint = Math.Abs(collider.bounds.ClosestPoint(new Vector3(spawnPosition, 0, 0)).x - spawnPosition);
+                    //Get end of renderer on the x axis
+                    var xPoint = Math.Abs(renderer.bounds.ClosestPoint(new Vector3(spawnPosition, 0, 0)).x - spawnPosition);
 
                     if (closestX != null && xPoint >= closestX) //Is there a y axis I wouldnt have encountered? if not skip and move onto next point
                     {
@@ -73,7 +73,7 @@ namespace Levels.Helpers
                     }
 
                     closestX = xPoint;
-                    maxY = collider.bounds.max.y + 1;
+                    maxY = renderer.bounds.max.y + 1;
                 }
             }
 
