@@ -335,12 +335,12 @@ namespace Levels.Procedural {
 					                                runningLinePrefabConfig.MinMaxZSpawnPoint.y));
 			newTerrain.transform.position = position;
 			var assetLength = new Vector3(runningLinePrefabConfig.PrefabLength, 0);
-			var spawnedAssetPointInSpace = new SpawnedTerrain(new AssetPointInSpace(position, assetLength), newTerrain);
+			var spawnedTerrain = new SpawnedTerrain(new AssetPointInSpace(position, assetLength), newTerrain);
 			if (terrainType == PrefabTerrainType.EndPlatform) {
-				_spawnedStaticPlatforms.Add(spawnedAssetPointInSpace);
+				_spawnedStaticPlatforms.Add(spawnedTerrain);
 			}
 			else {
-				_spawnedTerrains.Add(spawnedAssetPointInSpace);
+				_spawnedTerrains.Add(spawnedTerrain);
 			}
 
 			_nextSpawnPoint = xSpawn + (prefabMetrics.LastXPositionOfGround - prefabMetrics.CentreXPosition) 
@@ -487,8 +487,8 @@ namespace Levels.Procedural {
 			var collectable = _prefabParentGO != null
 				? Instantiate(collectableToSpawn, position, collectableToSpawn.transform.rotation, _prefabParentGO.transform)
 				: Instantiate(collectableToSpawn, position, collectableToSpawn.transform.rotation);
-			var assetPointInSpace = new SpawnedCollectable(new AssetPointInSpace(position), collectable, collectableType);
-			_spawnedCollectibles.Add(assetPointInSpace);
+			var spawnedCollectable = new SpawnedCollectable(new AssetPointInSpace(position), collectable, collectableType);
+			_spawnedCollectibles.Add(spawnedCollectable);
 		}
 
 		private SpawnedTerrain FindSpawnedTerrainAtPosition(float xPos) {
