@@ -7,9 +7,9 @@ namespace Levels.PrefabSpawning
     /// </summary>
     public class SpawnedTerrain : ISpawnedAsset
     {
-        public SpawnedTerrain(Position.AssetPointInSpace assetPointInSpaceGO, GameObject spawnedTerrain)
+        public SpawnedTerrain(Position.AssetPointInSpace assetPointInSpace, GameObject spawnedTerrain)
         {
-            AssetPointInSpace = assetPointInSpaceGO;
+            AssetPointInSpace = assetPointInSpace;
             SpawnedTerrainGO = spawnedTerrain;
         }
 
