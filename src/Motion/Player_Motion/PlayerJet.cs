@@ -76,29 +76,29 @@ namespace Motion.Player_Motion
             GUI.Label(new Rect(10, 10, 100, 30), "JetPack Fuel");
 
             // background
-            Texture2D MyTexture2D = new Texture2D(1, 1);
-            MyTexture2D.SetPixel(0, 0, Color.white);
-            MyTexture2D.Apply();
+            Texture2D backgroundTexture = new Texture2D(1, 1);
+            backgroundTexture.SetPixel(0, 0, Color.white);
+            backgroundTexture.Apply();
 
             // group
             GUI.BeginGroup(new Rect(Pos.x, Pos.y, Size.x, Size.y));
-            GUIStyle blackStyle = new GUIStyle
+            GUIStyle whiteStyle = new GUIStyle
             {
-                normal = { background = MyTexture2D }
+                normal = { background = backgroundTexture }
             };
-            GUI.Box(new Rect(1, 0, Size.x, Size.y), GUIContent.none, blackStyle);
+            GUI.Box(new Rect(1, 0, Size.x, Size.y), GUIContent.none, whiteStyle);
             GUI.EndGroup();
 
 
 
             // fuel
-            Texture2D MyTexture2D2 = new Texture2D(1, 1);
-            MyTexture2D2.SetPixel(0, 0, Color.red);
-            MyTexture2D2.Apply();
+            Texture2D fuelTexture = new Texture2D(1, 1);
+            fuelTexture.SetPixel(0, 0, Color.red);
+            fuelTexture.Apply();
 
             GUIStyle redStyle = new GUIStyle
             {
-                normal = { background = MyTexture2D2 }
+                normal = { background = fuelTexture }
             };
 
             GUI.BeginGroup(new Rect(Pos.x, Pos.y, Size.x, Size.y));
@@ -106,8 +106,8 @@ namespace Motion.Player_Motion
             GUI.EndGroup();
 
             // the textures are made for this call alone
-            Destroy(MyTexture2D);
-            Destroy(MyTexture2D2);
+            Destroy(backgroundTexture);
+            Destroy(fuelTexture);
         }
     }
 }
