@@ -403,10 +403,10 @@ namespace Levels.Characters
 
             if (outfitType == OutfitTypeEnum.Shoes || revertToDefault)
             {
-                foreach (var body in _rocketDefaultParts.LegParts)
+                foreach (var leg in _rocketDefaultParts.LegParts)
                 {
-                    body.SetActive((revertToDefault && outfitType != OutfitTypeEnum.Shoes) ||
-                                   (removeAction && !_disabledAreas.Contains(outfitType)));
+                    leg.SetActive((revertToDefault && outfitType != OutfitTypeEnum.Shoes) ||
+                                  (removeAction && !_disabledAreas.Contains(outfitType)));
                 }
             }
         }
