@@ -555,7 +555,7 @@ namespace Shop.Accessories.Adverts
             _outfitLoaderUnlockPlayer.AddAccessory(accessory,true,false);
         }
 
-        public void RegisterButton(Shop.Accessories.Base.Accessory accessory, OutfitButton outfitButton, bool unseenAcc)
+        public void RegisterButton(Shop.Accessories.Base.Accessory accessory, OutfitButton outfitButton, bool accessorySeenBefore)
         {
             _outfitButtons.Add(outfitButton,accessory);
         }
