@@ -550,9 +550,9 @@ namespace Shop.Accessories
 
         public void RandomiseOutfit()
         {
-            foreach (var outfitTypeEnum in _outfitButtons.Values)
+            foreach (var outfitButtons in _outfitButtons.Values)
             {
-                var outfitButtonsUnlocked = outfitTypeEnum.Where(x => x.Unlocked).ToList();
+                var outfitButtonsUnlocked = outfitButtons.Where(x => x.Unlocked).ToList();
                 if (outfitButtonsUnlocked.Count <= 0)
                 {
                     continue;
