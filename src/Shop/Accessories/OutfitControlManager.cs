@@ -120,18 +120,12 @@ namespace Shop.Accessories
             //A rebuild keeps the loaders, which already wear the equipped outfit: applying it again would take it off
             var rebuild = _outfitLoaderForCustomRocket != null;
             _outfitLoaderForCustomRocket = OutfitLoader.CreateComponent(OutfitPlayer, OutfitPlayer);
-            if (!rebuild)
-            {
-                _outfitLoaderForCustomRocket.SetupEquippedOutfit();
-            }
             _outfitLoaderForPortalRocket = OutfitLoader.CreateComponent(PortalPlayer, PortalPlayer);
-            if (!rebuild)
-            {
-                _outfitLoaderForPortalRocket.SetupEquippedOutfit();
-            }
             _outfitLoaderForUnlockRocket = OutfitLoader.CreateComponent(UnlockPlayer, UnlockPlayer);
             if (!rebuild)
             {
+                _outfitLoaderForCustomRocket.SetupEquippedOutfit();
+                _outfitLoaderForPortalRocket.SetupEquippedOutfit();
                 _outfitLoaderForUnlockRocket.SetupEquippedOutfit();
             }
 
