@@ -12,7 +12,6 @@ namespace Levels.Helpers.Motion
         public float YRotationSpeed;
 
         private float _yDegreesRotated;
-        private float _rotateY;
 
         private bool _rotatingForward;
         private int _multiplier;
@@ -32,8 +31,7 @@ namespace Levels.Helpers.Motion
 
             if (RotateYActive)
             {
-                _rotateY = YRotationSpeed / (1 / Time.deltaTime);
-                yDegrees = _multiplier * _rotateY;
+                yDegrees = _multiplier * (YRotationSpeed / (1 / Time.deltaTime));
                 if (_rotatingForward && _currentYDegreesRotated + yDegrees >= YAngleMinAndMax.Maximum)
                 {
                     yDegrees = YAngleMinAndMax.Maximum - _currentYDegreesRotated;
